@@ -1,0 +1,22 @@
+using System.ComponentModel;
+using Privifen.V7000.ERTD;
+using System.Windows.Controls;
+
+namespace Privifen.Sports.SportPortControls
+{
+	public interface IConfigurationBase : INotifyPropertyChanged
+	{
+		bool ValidCfg
+		{
+			get;
+		}
+
+		/// <summary>
+		/// SerialConfiguration returns null here when its settings cannot be read.
+		/// </summary>
+		ERTD_Base GetConfig();
+        void SetupControls(bool smartConfig, bool useAttachedPropertyDefaults);
+
+		string ErrorMessage { get; }
+	}
+}
