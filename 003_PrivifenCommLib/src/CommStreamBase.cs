@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.Serialization;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Xml.Serialization;
 
 namespace Privifen.CommLib
@@ -238,6 +239,16 @@ namespace Privifen.CommLib
             return true;
         }
 
+        public virtual Task<bool> SendDataAsync(byte[] data)
+        {
+            return Task.Run(() => SendData(data));
+        }
+
+        public virtual Task<bool> SendDataAsync(byte[] data, string destination)
+        {
+            return Task.Run(() => SendData(data, destination));
+        }
+
         protected virtual void AddRxData(byte[] dataBuffer, int start, int count, string source)
         {
             // Copies the requested slice so that handlers get a buffer of exactly count bytes that
@@ -296,6 +307,14 @@ namespace Privifen.CommLib
         protected void OnTxDataEvent(byte[] data, string source)
         {
             TxDataEvent?.Invoke(this, new CommDataEventArgs { Data = data, Source = source });
+        }
+
+        /// <summary>
+        /// The time the send began is not carried by the event args.
+        /// </summary>
+        protected void OnTxDataEvent(byte[] data, string source, DateTimeOffset time)
+        {
+            OnTxDataEvent(data, source);
         }
 
         protected void OnError(string message, string source, Exception error = null)

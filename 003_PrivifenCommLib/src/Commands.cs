@@ -1,9 +1,9 @@
 namespace Privifen.CommLib
 {
     /// <summary>
-    /// ERTD Commands
+    /// PBus Commands
     /// </summary>
-    internal enum Commands : byte
+    internal enum PBusCommands : byte
     {
         /// <summary>
         /// Issues a learn command to the controller
@@ -33,6 +33,26 @@ namespace Privifen.CommLib
         /// <summary>
         /// Writes a frame
         /// </summary>
-        Write = (byte)'W'
+        Write = (byte)'W',
+
+        /// <summary>
+        /// Reads controller memory (received and ignored)
+        /// </summary>
+        Memory_Read = (byte)'M',
+
+        /// <summary>
+        /// Writes controller memory (received and ignored)
+        /// </summary>
+        Memory_Write = (byte)'N',
+
+        /// <summary>
+        /// Stores the point displays (received and ignored)
+        /// </summary>
+        Store_Point_Displays = (byte)'P',
+
+        /// <summary>
+        /// Restores the point displays (received and ignored)
+        /// </summary>
+        Restore_Point_Displays = (byte)'D'
     }
 }

@@ -8,6 +8,7 @@ using System.Xml.Serialization;
 
 namespace Privifen.CommLib.V1500
 {
+#if V1500_DEFINITIONS_COPY // IV1500Protocol.cs holds the fuller copy of these three types
     public enum V1500L1Command
     {
         Poll = 0,
@@ -158,6 +159,7 @@ namespace Privifen.CommLib.V1500
         /// <param name="address">Broadcast address to request status</param>
         bool SendRequestBroadcastStatus(byte address);
     }
+#endif
 
     /// <summary>
     /// This class implements the V1500 communication protocol.
