@@ -12,7 +12,9 @@ namespace Privifen.ItfEditor
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+#if NETCOREAPP3_0_OR_GREATER
             Application.SetHighDpiMode(HighDpiMode.SystemAware);
+#endif
         }
     }
 }
