@@ -228,7 +228,7 @@ namespace Privifen.CommLib
         /// </summary>
         public static void RSADeleteKeyInCsp(string keyContainerName)
         {
-            var cspParams = new CspParameters { KeyContainerName = keyContainerName };
+            var cspParams = new CspParameters { KeyContainerName = keyContainerName, Flags = CspProviderFlags.UseMachineKeyStore };
 
             using (var provider = new RSACryptoServiceProvider(cspParams) { PersistKeyInCsp = false })
             {
@@ -250,12 +250,11 @@ namespace Privifen.CommLib
         }
 
         /// <summary>
-        /// Uses whatever key sits in the named container; this overload names no machine store
-        /// flag.
+        /// Uses the key in the named machine-level container that RSACreatNewKeyWithCsp made.
         /// </summary>
         public static byte[] RSAEncryptData(byte[] data, string keyContainerName)
         {
-            var cspParams = new CspParameters { KeyContainerName = keyContainerName };
+            var cspParams = new CspParameters { KeyContainerName = keyContainerName, Flags = CspProviderFlags.UseMachineKeyStore };
 
             using (var provider = new RSACryptoServiceProvider(RSAKeySize2048, cspParams))
             {
@@ -278,7 +277,7 @@ namespace Privifen.CommLib
 
         public static byte[] RSADecryptData(byte[] cipherData, string keyContainerName)
         {
-            var cspParams = new CspParameters { KeyContainerName = keyContainerName };
+            var cspParams = new CspParameters { KeyContainerName = keyContainerName, Flags = CspProviderFlags.UseMachineKeyStore };
 
             using (var provider = new RSACryptoServiceProvider(RSAKeySize2048, cspParams))
             {

@@ -1705,10 +1705,11 @@ namespace Privifen.CommLib
                 String indexStr = Encoding.ASCII.GetString(rxData, 1, 1);
                 rxCommandId = SafeConvert.ToInt32(indexStr);
 
+                _ErtdCmd = (ErtdCmd)GetUInt(rxData, 10, 3);
+
                 // Need to pass RAW Command
                 TriggerRawCommandEvent(rxData);
 
-                _ErtdCmd = (ErtdCmd)GetUInt(rxData, 10, 3);
                 switch (_ErtdCmd)
                 {
                     case ErtdCmd.ErtdCmdBlank:
@@ -1931,6 +1932,7 @@ namespace Privifen.CommLib
 
             args.Source = Source;
             args.CommandID = rxCommandId;
+            args.ErtdCmd = _ErtdCmd;
             args.SignNumber = GetSignNumber(RxData);
             if (RxData.Length > 18)
             {
@@ -2270,7 +2272,7 @@ namespace Privifen.CommLib
             args.DestinationFile.Filename = Encoding.GetString(RxData, destOffset + 1 + Length, Length).Trim();
             args.DestinationFile.FrameNumber = GetUInt(RxData, destOffset + 1 + (Length * 2), 4);
 
-            destOffset += 1 + Length * 2;
+            destOffset += 1 + Length * 2 + 4;
             args.DeleteExistingDestinationSequence = SafeConvert.ToBool(Encoding.GetString(RxData, destOffset, 1));
 
             OnCaptureCommand(args);

@@ -389,8 +389,8 @@ namespace Privifen.CommLib
                             string tempDirectory = Path.GetDirectoryName(FilePath.LocalPath);
                             Trace.WriteLine("FileCommStream Reading Open path=" + tempDirectory + " time=" + startTime.ElapsedMilliseconds + "ms");
                             // A watcher cannot be created on a missing directory, so a missing
-                            // directory or a non-file URI fails the open immediately. This path
-                            // does not schedule a re-open even when ReOpenOnError is set.
+                            // directory or a non-file URI fails the open immediately, and a
+                            // re-open is scheduled when ReOpenOnError is set.
                             if (FilePath.IsFile && Directory.Exists(tempDirectory))
                             {
                                 Trace.WriteLine("FileCommStream Open create file system watcher");
@@ -417,6 +417,11 @@ namespace Privifen.CommLib
                             {
                                 OnError("The configured file path is not valid.", SourceName, null);
                                 Trace.WriteLine("FileCommStream Open path not valid time=" + startTime.ElapsedMilliseconds + "ms");
+                                if (ReOpenOnError)
+                                {
+                                    timer = new Timer(ReOpenPortCallback, this, 5000, -1);
+                                }
+                                DirectoryExists = false;
                                 return false;
                             }
                         }

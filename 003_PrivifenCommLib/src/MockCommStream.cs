@@ -39,7 +39,7 @@ namespace Privifen.CommLib
         /// <summary>
         /// <para>Exposes the port number variable for the mock that is assigned on creation</para>
         /// </summary>
-        public int SimulatedPortNumber { get; set; }
+        public int SimulatedPortNumber { get; set; } = PortCounter++;
         #endregion
 
         /// <summary>

@@ -365,7 +365,6 @@ namespace Privifen.CommLib
 
             if (QueryEvent != null)
             {
-                // Note that the address is parsed as hex here, while Query formats it as decimal.
                 if (data.Length == 4 && int.TryParse(idRx,
                                            System.Globalization.NumberStyles.AllowHexSpecifier,
                                            CultureInfo.InvariantCulture, out int addressRx))
@@ -531,7 +530,7 @@ namespace Privifen.CommLib
         {
 
             // Announce Command ( Q <ID> CR ) v.s.  Query Command ( Q <2-digit address> CR ) 
-            LastCommand = string.Format(CultureInfo.InvariantCulture, "Q{0,2:d2}\x0d", address);
+            LastCommand = string.Format(CultureInfo.InvariantCulture, "Q{0,2:X2}\x0d", address);
             var cmdData = Encoding.ASCII.GetBytes(LastCommand);
 
             return SendCommand(cmdData);
@@ -567,7 +566,7 @@ namespace Privifen.CommLib
         public bool Read(int address, int registry)
         {
             //Format ex  "S15004\x0d"
-            LastCommand = string.Format("S{0,2:d2}{1,3:X3}\x0d", address, registry);
+            LastCommand = string.Format("S{0,2:X2}{1,3:X3}\x0d", address, registry);
             var cmdData = Encoding.ASCII.GetBytes(LastCommand);
 
             return SendCommand(cmdData);
@@ -587,7 +586,7 @@ namespace Privifen.CommLib
             {
                 throw new ArgumentOutOfRangeException(String.Format("writeData is too long."), nameof(writeData));
             }
-            LastCommand = string.Format("W{0,2:d2}{1,3:X3}{2}\x0d", address, registry, writeData);
+            LastCommand = string.Format("W{0,2:X2}{1,3:X3}{2}\x0d", address, registry, writeData);
             var cmdData = Encoding.ASCII.GetBytes(LastCommand);
 
             return SendCommand(cmdData);
@@ -600,7 +599,7 @@ namespace Privifen.CommLib
         /// <param name="registry"></param>
         public bool Write(int address, int registry)
         {
-            LastCommand = string.Format("W{0,2:d2}{1,3:X3}\x0d", address, registry);
+            LastCommand = string.Format("W{0,2:X2}{1,3:X3}\x0d", address, registry);
             var cmdData = Encoding.ASCII.GetBytes(LastCommand);
 
             return SendCommand(cmdData);

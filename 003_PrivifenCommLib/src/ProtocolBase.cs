@@ -467,9 +467,6 @@ namespace Privifen.CommLib
       // These items built from above three items
       Source = CommStream.SourceName;
 
-      // Need to rehook events - they are structured to prevent serialization
-      CommStream.RxDataEvent += CommStream_RxDataEvent;
-
     }
 
     /// <summary>

@@ -47,7 +47,7 @@ namespace Privifen.CommLib
         /// <summary>
         /// Get or set the receive timeout for this protocol.  The timeout is the 
         /// maximum time between bytes received.  If the timeout is exceeded, 
-        /// the data that has been received will be lost and not passed to the CommLib.
+        /// the data that has been received is processed as a packet and then cleared.
         /// This is only useful in SRTD and RTD protocols that do not send ending characters.
         /// The default is 100ms.
         /// </summary>
@@ -112,7 +112,11 @@ namespace Privifen.CommLib
         private static void MyTimerCallback(object state)
         {
             var ertd = (SrtdProtocol)state;
-            ertd.ProcessProtocol(ertd.SourceRxData.ToArray());
+            lock (ertd.rxLockObj)
+            {
+                ertd.ProcessProtocol(ertd.SourceRxData.ToArray());
+                ertd.SourceRxData.Clear();
+            }
         }
 #endregion
 #region Rx
@@ -460,6 +464,7 @@ namespace Privifen.CommLib
                 throw new ArgumentNullException("info");
             }
             this.Timeout = (int)info.GetValue("Timeout", typeof(int));
+            _timer = new System.Threading.Timer(new System.Threading.TimerCallback(MyTimerCallback), this, Timeout, 0);
         }
         /// <summary>
         /// Gets the object data to serialize.

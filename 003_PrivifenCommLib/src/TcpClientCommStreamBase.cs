@@ -345,10 +345,9 @@ namespace Privifen.CommLib
         {
             if (info == null) throw new ArgumentNullException("info");
 
-            // AddressConnect is not stored, so a restored object keeps the default loopback
-            // connect address.
             Port = (int)info.GetValue("Port", typeof(int));
             AddressBind = (string)info.GetValue("AddressBind", typeof(string));
+            AddressConnect = (string)info.GetValue("AddressConnect", typeof(string));
             RxBufferSize = (int)info.GetValue("RxBufferSize", typeof(int));
             timeoutMS = (double)info.GetValue("Timeout", typeof(double));
         }
@@ -360,6 +359,7 @@ namespace Privifen.CommLib
             base.GetObjectData(info, context);
             info.AddValue("Port", Port);
             info.AddValue("AddressBind", AddressBind);
+            info.AddValue("AddressConnect", AddressConnect);
             info.AddValue("RxBufferSize", RxBufferSize);
             info.AddValue("Timeout", timeoutMS);
         }

@@ -111,13 +111,20 @@ namespace Privifen.CommLib.ClosedCaptioning
         /// </summary>
         protected ClosedCaptioningProtocol()
         {
-
+            InitReceive();
         }
+
+        public ClosedCaptioningProtocol(CommStreamBase comm) : base(comm)
+        {
+            InitReceive();
+        }
+
         /// <summary>
         /// The line timer starts counting at once with the timeout in effect now. The word timer
         /// waits for the first data. The first line buffer is added so LineData[0] exists.
+        /// Every constructor runs this, the serialization ones included.
         /// </summary>
-        public ClosedCaptioningProtocol(CommStreamBase comm) : base(comm)
+        private void InitReceive()
         {
             lineTimer = new Timer(LineTimerCallback, this, LineTimeoutMS, 0);
             wordTimer = new Timer(WordTimerCallback, this, Timeout.Infinite, 0);
@@ -462,6 +469,7 @@ namespace Privifen.CommLib.ClosedCaptioning
             LineSize = (int)info.GetValue("LineSize", typeof(int));
             PadLinesWithSpaces = (bool)info.GetValue("PadLinesWithSpaces", typeof(bool));
             TextAtEndLine = (bool)info.GetValue("TextAtEndLine", typeof(bool));
+            InitReceive();
         }
         /// <summary>
         /// Populates a System.Runtime.Serialization.SerializationInfo with the data needed to serialize the target object.

@@ -95,14 +95,12 @@ namespace Privifen.CommLib.GPIO
         /// <remarks>If the current state does not match the new state, the <see cref="Triggered" /> event is invoked.</remarks>
         public void Trigger(GpiState state)
         {
-            // The state is updated only when a subscriber exists. With no handler attached,
-            // Trigger leaves CurrentState unchanged.
-            if (this.Triggered != null && this.gpiState != state)
+            if (this.gpiState != state)
             {
                 this.gpiState = state;
                 // The event fires only on a real change. Repeating the current state raises
                 // nothing.
-                this.Triggered(this, new GpiEventArgs(state));
+                this.Triggered?.Invoke(this, new GpiEventArgs(state));
             }
         }
     }

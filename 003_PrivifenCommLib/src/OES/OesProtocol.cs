@@ -291,13 +291,12 @@ namespace Privifen.CommLib.OES {
         /// <returns>String formatted Data for external display.</returns>
         private static string ParseBbBonusPossPTol(byte data) {
 
-            // The byte is masked to a single character and parsed as a decimal digit. Digits 0-9
-            // therefore cover only bits 0x01, 0x02, 0x04 and 0x08; any non-digit yields 12 spaces,
-            // the same width as the parsed form (5 + 6 + 1).
+            // The byte is '0' plus the bits 0x01, 0x02, 0x04 and 0x08 (MSB masked off), so
+            // '0' to '?' carry every combination; anything else yields 12 spaces, the same width
+            // as the parsed form (5 + 6 + 1).
             StringBuilder buf = new StringBuilder();
-            string result = MaskMSB_ConvSpace(data).ToString();
-            int bitMask;
-            if (int.TryParse(result, out bitMask)) {
+            int bitMask = (data & 0x7f) - '0';
+            if (bitMask >= 0 && bitMask <= 0x0f) {
                 // IsBitSet takes a mask, not a bit number: 1 tests 0x01 (possession) and 2 tests
                 // 0x02 (bonus).
                 if (IsBitSet(bitMask, 1)) {
@@ -1519,7 +1518,7 @@ namespace Privifen.CommLib.OES {
 
             // The partial-timeout count goes into bits 0x04 and 0x08 of the team-value digits,
             // which ParseBbBonusPossPTol reads back as 0-3. Example: hVal 3 with hPartTo 2 gives
-            // '3'|0x08, which is ';' (0x3B), and that decodes back to '0' in MaskMSB_ConvSpace.
+            // '3'|0x08, which is ';' (0x3B), read back as "*POSS*BONUS 2".
             data[17] |= (byte)((hPartTo % 4) << 2);
             data[18] |= (byte)((gPartTo % 4) << 2);
 

@@ -32,17 +32,15 @@ namespace Privifen.CommLib.StatsInterface
         /// <returns>Return false on error loading file</returns>
         public bool Load(string filename)
         {
-            // File.ReadAllLines throws if the file is missing; only a file with fewer than two
-            // lines returns false.
+            // File.ReadAllLines throws if the file is missing; only an empty file returns false.
             var lines = File.ReadAllLines(filename);
-            if (lines == null || lines.Length < 2)
+            if (lines == null || lines.Length < 1)
             {
                 return false;
             }
 
-            // The first line is skipped as a header, so a file whose first line is a player loses
-            // that player.
-            foreach(var line in lines.Skip(1))
+            // The file has no header, as in the example above: every line may be a player.
+            foreach(var line in lines)
             {
                 var items = line.Split('\t');
                 // Lines with fewer than two tab-separated fields, such as blank lines, are

@@ -81,8 +81,8 @@ namespace Privifen.CommLib.StatsInterface
                 if (names.Length > 0)
                 {
                     Formats[i].Name = names[0];
-                    // A trailing tab, as Save writes, yields an extra empty field name at the end.
-                    // That field is kept as a non-optional field with an empty name.
+                    // A trailing tab yields an extra empty field name at the end. That field is
+                    // kept as a non-optional field with an empty name.
                     Formats[i].Fields = new SII_Format_Field[names.Length - 1];     // Subtract one because names includes the name as its first element.
                     for (int j = 0; j < names.Length - 1; j++)
                     {
@@ -145,16 +145,14 @@ namespace Privifen.CommLib.StatsInterface
                 if (Formats[i].Fields.Length > 0)
                 {
                     token.Append(Formats[i].Name);
-                    token.Append("\t");
                     for (int j = 0; j < Formats[i].Fields.Length; j++)
                     {
+                        // Every field is preceded by a tab, so nothing follows the last one.
+                        token.Append("\t");
                         if (Formats[i].Fields[j].Optional)
                             token.Append("(" + Formats[i].Fields[j].Name + ")");
                         else
                             token.Append(Formats[i].Fields[j].Name);
-                        // Every field, including the last, is followed by a tab. Load therefore
-                        // sees one trailing empty field per format on the next read.
-                        token.Append("\t");
                     }
                 }
                 iniFile.Write(FormatsSectionId, key, token.ToString());

@@ -651,11 +651,10 @@ namespace Privifen.CommLib.V1500
                             AddRxData(rxData, Source);
                             return;
                         }
-                        // A good header was received. Extend the expected count by the length byte
-                        // plus one checksum byte and restart the running checksum for the payload.
-                        // With length 0, rxCount is incremented by 1, so the next byte is taken as
-                        // the payload checksum.
-                        if (data.Count == RxHeaderSize) // header without data
+                        // A good header with a payload to come extends the expected count by the
+                        // length byte plus one checksum byte and restarts the running checksum for
+                        // the payload. A header-only packet (length 0) is complete as it stands.
+                        if (data.Count == RxHeaderSize && data[3] > 0) // header with data to follow
                         {
                             rxCount += data[3] + 1;
                             rxChecksum = 0;
