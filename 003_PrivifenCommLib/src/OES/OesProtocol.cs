@@ -1518,7 +1518,7 @@ namespace Privifen.CommLib.OES {
 
             // The partial-timeout count goes into bits 0x04 and 0x08 of the team-value digits,
             // which ParseBbBonusPossPTol reads back as 0-3. Example: hVal 3 with hPartTo 2 gives
-            // '3'|0x08, which is ';' (0x3B), read back as "*POSS*BONUS 2".
+            // '3'|0x08, which is ';' (0x3B), read back as "*POSS*BONUS2".
             data[17] |= (byte)((hPartTo % 4) << 2);
             data[18] |= (byte)((gPartTo % 4) << 2);
 
