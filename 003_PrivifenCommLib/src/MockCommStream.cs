@@ -133,6 +133,18 @@ namespace Privifen.CommLib
             }
         }
 
+        public MockCommStream()
+        {
+        }
+
+        /// <summary>
+        /// Restores what GetObjectData wrote
+        /// </summary>
+        protected MockCommStream(SerializationInfo info, StreamingContext context) : base(info, context)
+        {
+            EchoMode = info.GetBoolean("EchoMode");
+        }
+
         /// <summary>
         /// Adds Serialization information
         /// </summary>
