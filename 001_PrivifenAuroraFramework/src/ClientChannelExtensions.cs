@@ -30,8 +30,8 @@ namespace Privifen.Aurora.Framework
             }
             catch (Exception e)
             {
-                // LocalAddress is read here.
-                LogHelper.LogError(e, $"Channel {clientChannel.LocalAddress.ToString()} was aborted because it was not correctly closed.");
+                // LocalAddress is null for some channels (a basicHttp client), so it is read with ?.
+                LogHelper.LogError(e, $"Channel {clientChannel.LocalAddress?.ToString()} was aborted because it was not correctly closed.");
             }
             finally
             {

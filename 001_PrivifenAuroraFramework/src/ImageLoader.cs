@@ -31,12 +31,13 @@ namespace Privifen.Aurora.Framework
             if (imageData == null)
                 return null;
 
-            // The stream is left positioned at its end after Write; it is seekable, so the
-            // overload below does not copy it again.
+            // The stream is seekable, so the overload below does not copy it again; it is
+            // rewound after Write, as that overload reads from the current position.
             MemoryStream previewStream = _reusableMemoryPool.GetStream(CLASS_NAME, imageData.Length);
             // This pooled stream is never disposed here, because the callee disposes only the
             // streams it creates itself.
             previewStream.Write(imageData, 0, imageData.Length);
+            previewStream.Seek(0, SeekOrigin.Begin);
 
             return GenerateImage(previewStream, decodeWidth, decodeHeight);
         }

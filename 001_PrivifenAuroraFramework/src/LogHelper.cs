@@ -4,7 +4,7 @@ using LogEntry = Microsoft.Practices.EnterpriseLibrary.Logging.LogEntry;
 
 namespace Privifen.Aurora.Framework
 {
-    using Microsoft.Practices.Unity;
+    using Unity;
     using System;
     using System.Collections.Generic;
     using System.Diagnostics;
