@@ -167,9 +167,9 @@ namespace Privifen.Aurora.Framework
             }
             else
             {
-                // The selection is removed first and the input appended at the end, so the text
-                // tested places typed input at the end, even when the caret is elsewhere.
-                text = this.Text.Remove(SelectionStart, SelectedText.Length) + e.Text;
+                // The selection is removed first and the input inserted at the caret, so the text
+                // tested is the text as it would read.
+                text = this.Text.Remove(SelectionStart, SelectedText.Length).Insert(SelectionStart, e.Text);
             }
 
             // Handle event if it doesn't pass regular expression

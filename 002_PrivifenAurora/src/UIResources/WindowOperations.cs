@@ -1,4 +1,3 @@
-using Microsoft.Windows.Shell;
 using System.Windows;
 using System.Windows.Input;
 
@@ -63,7 +62,7 @@ namespace Privifen.Aurora.UIResources
 
             // The glass state is read on every toggle, so the fullscreen style follows the current
             // system setting rather than the setting at start-up.
-            var isGlassEnabled = SystemParameters2.Current.IsGlassEnabled;
+            var isGlassEnabled = SystemParameters.IsGlassEnabled;
             SetWindowStyle(window, isGlassEnabled, isFullscreen);
         }
 

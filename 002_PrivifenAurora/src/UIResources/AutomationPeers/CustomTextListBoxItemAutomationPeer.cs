@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Automation.Peers;
 using System.Windows.Controls;
-using Privifen.Aurora.AuroraLib.AuroraUI.AutomationPeers;
 
 namespace Privifen.Aurora.UIResources.AutomationPeers
 {
@@ -68,7 +67,7 @@ namespace Privifen.Aurora.UIResources.AutomationPeers
 					// TextBlock, is skipped.
 					TextBlock textBlock = control.Template.FindName(name, control) as TextBlock;
 					if(textBlock != null)
-						children.Add(new AutomatableTextBlockAutomationPeer(textBlock)); // add the FrameworkElement, wrapped in an AutomationPeer, to the collection of child elements to be exposed
+						children.Add(new AlwaysVisibleTextBlockAutomationPeer(textBlock)); // add the FrameworkElement, wrapped in an AutomationPeer, to the collection of child elements to be exposed
 				}
 			}
 			return children;

@@ -1,4 +1,3 @@
-using Privifen.Aurora.UIResources.ViewModels.PageViewModels.Playlists;
 
 namespace Privifen.Aurora.UIResources.Messages
 {

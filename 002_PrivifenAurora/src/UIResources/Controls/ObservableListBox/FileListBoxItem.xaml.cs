@@ -27,8 +27,8 @@ namespace Privifen.Aurora.UIResources.Controls.ObservableListBox
 
             // Default commands are set before any binding can replace them; a caller may overwrite
             // either property later.
-            MouseDoubleClick = DSCommands.DoubleClick;
-            PreviewMouseLeftButtonDown = DSCommands.PreviewMouseLeftButtonDown;
+            MouseDoubleClick = global::Privifen.Aurora.Framework.MVVMHelper.Commands.DSCommands.DoubleClick;
+            PreviewMouseLeftButtonDown = global::Privifen.Aurora.Framework.MVVMHelper.Commands.DSCommands.PreviewMouseLeftButtonDown;
         }
 
 

@@ -60,7 +60,7 @@ namespace Privifen.Aurora.UIResources.Controls.ViewModels
                 }
                 else
                 {
-                    SetTotalMilliseconds(_totalTime.Value.Minutes, _totalTime.Value.Seconds, _totalTime.Value.Milliseconds);
+                    SetTotalMilliseconds((int)_totalTime.Value.TotalMinutes, _totalTime.Value.Seconds, _totalTime.Value.Milliseconds);
                 }
             }
         }
@@ -79,9 +79,10 @@ namespace Privifen.Aurora.UIResources.Controls.ViewModels
                 }
                 _totalMilliseconds = value;
                 System.Diagnostics.Trace.WriteLine(string.Format("DURATION: {0}ms", _totalMilliseconds));
-                // Split back into parts and normalised, e.g. 125500 becomes 2 min, 5 s, 500 ms.
+                // Split back into parts and normalised, e.g. 125500 becomes 2 min, 5 s, 500 ms; the
+                // minutes count the hours too, so an hour or more is pinned to 59:59.990.
                 TimeSpan time = TimeSpan.FromMilliseconds(_totalMilliseconds);
-                SetTotalMilliseconds(time.Minutes, time.Seconds, time.Milliseconds);
+                SetTotalMilliseconds((int)time.TotalMinutes, time.Seconds, time.Milliseconds);
             }
         }
 
