@@ -118,10 +118,10 @@ namespace Privifen.Aurora.UIResources.Controls.LevelControl.Model
                 }
             }
 
-            // The counter wraps once it reaches the largest factor. With factors 2 and 3 it counts
-            // 1, 2, 3 and then restarts. An empty list gives 0, which resets the counter on every
-            // tick.
-            int max = senders.Any() ? senders.Select(d => d.Driver.RefreshRateFactor).Max() : 0;
+            // The counter wraps at a common multiple of the factors, the product of the distinct
+            // ones, so every driver keeps its multiples. With factors 2 and 3 it counts 1 to 6 and
+            // then restarts. An empty list gives 1, which resets the counter on every tick.
+            int max = senders.Select(d => d.Driver.RefreshRateFactor).Distinct().Aggregate(1, (product, factor) => product * factor);
             if (this.refreshCount >= max)
             {
                 this.refreshCount = 0;
