@@ -175,5 +175,31 @@ namespace Privifen.Tests
             second.EmulateRxData(new byte[] { 1 });
             Assert.Equal("m:" + second.SimulatedPortNumber, sources.Single());
         }
+
+        [Fact]
+        public void PortStateFollowsOpenActivityAndErrors()
+        {
+            string missing = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "data.txt");
+            using (var file = new FileCommStream(new Uri(missing)) { ReadingFile = true })
+            {
+                Assert.Equal(ErtdPortState.Idle, file.CurrentPortState);
+                Assert.False(file.Open());
+                Assert.Equal(ErtdPortState.ErrorConnecting, file.CurrentPortState);
+                Assert.StartsWith("The directory does not exist", file.CurrentErrorMessage);
+            }
+
+            using (var udp = new UdpCommStream(Ports.Next()) { AddressSend = "127.0.0.1" })
+            {
+                var states = new List<ErtdPortState>();
+                int txActivity = 0;
+                udp.PortStateEvent += (s, e) => states.Add(e.State);
+                udp.TxActivityEvent += (s, e) => txActivity++;
+                Assert.True(udp.Open());
+                Assert.True(udp.SendData(new byte[] { 1 }));
+                udp.Close();
+                Assert.Equal(new[] { ErtdPortState.Senders, ErtdPortState.PortClosed }, states.Distinct().ToArray());
+                Assert.Equal(1, txActivity);
+            }
+        }
     }
 }

@@ -56,6 +56,30 @@ namespace Privifen.CommLib
         [field: XmlIgnore]
         public event EventHandler<CommErrorEventArgs> ErrorEvent;
 
+        /// <summary>
+        /// Receive activity alone, and transmit activity alone; ActivityEvent carries both.
+        /// </summary>
+        [field: NonSerialized]
+        [field: XmlIgnore]
+        public event EventHandler<CommActivityEventArgs> RxActivityEvent;
+
+        [field: NonSerialized]
+        [field: XmlIgnore]
+        public event EventHandler<CommActivityEventArgs> TxActivityEvent;
+
+        /// <summary>
+        /// The port's state as a status light shows it, raised on every state change and error.
+        /// </summary>
+        [field: NonSerialized]
+        [field: XmlIgnore]
+        public event EventHandler<ErtdPortStateEventArgs> PortStateEvent;
+
+        [XmlIgnore]
+        public ErtdPortState CurrentPortState { get; private set; } = ErtdPortState.Idle;
+
+        [XmlIgnore]
+        public string CurrentErrorMessage { get; private set; } = string.Empty;
+
         public virtual string ConnectionInfo => "Not Implemented";
 
         [NonSerialized]
@@ -287,16 +311,19 @@ namespace Privifen.CommLib
             // state.
             IsConnected = isConnected;
             StateChangeEvent?.Invoke(this, new CommStateEventArgs { Source = source, IsOpen = isOpen, IsConnected = isConnected });
+            OnPortState(!isOpen ? ErtdPortState.PortClosed : isConnected ? ErtdPortState.Senders : ErtdPortState.Listening, string.Empty);
         }
 
         protected void OnRxActivity(string source)
         {
             OnActivityEvent(source);
+            RxActivityEvent?.Invoke(this, new CommActivityEventArgs { Source = source });
         }
 
         protected void OnTxActivity(string source)
         {
             OnActivityEvent(source);
+            TxActivityEvent?.Invoke(this, new CommActivityEventArgs { Source = source });
         }
 
         protected void OnActivityEvent(string source)
@@ -320,6 +347,15 @@ namespace Privifen.CommLib
         protected void OnError(string message, string source, Exception error = null)
         {
             ErrorEvent?.Invoke(this, new CommErrorEventArgs { Source = source, Message = message, Error = error });
+            // An error on an open stream failed a send or receive; on a closed one, the open.
+            OnPortState(IsOpen() ? ErtdPortState.ErrorSending : ErtdPortState.ErrorConnecting, message);
+        }
+
+        private void OnPortState(ErtdPortState state, string errorMessage)
+        {
+            CurrentPortState = state;
+            CurrentErrorMessage = errorMessage;
+            PortStateEvent?.Invoke(this, new ErtdPortStateEventArgs(state) { ErrorMessage = errorMessage });
         }
 
         protected void OnError(Exception error)

@@ -1,5 +1,5 @@
 using System.ComponentModel;
-using Privifen.V7000.ERTD;
+using Privifen.CommLib;
 using System.Windows.Controls;
 
 namespace Privifen.Sports.SportPortControls
@@ -14,7 +14,7 @@ namespace Privifen.Sports.SportPortControls
 		/// <summary>
 		/// SerialConfiguration returns null here when its settings cannot be read.
 		/// </summary>
-		ERTD_Base GetConfig();
+		CommStreamBase GetConfig();
         void SetupControls(bool smartConfig, bool useAttachedPropertyDefaults);
 
 		string ErrorMessage { get; }

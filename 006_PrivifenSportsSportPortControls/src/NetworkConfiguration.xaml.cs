@@ -8,7 +8,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Net;
 using System.Windows.Data;
-using Privifen.V7000.ERTD;
+using Privifen.CommLib;
 using Privifen.Networking;
 using System.Text.RegularExpressions;
 
@@ -77,7 +77,7 @@ namespace Privifen.Sports.SportPortControls
         /// <summary>
         /// The port configuration shown by the control.
         /// </summary>
-        protected ERTD_Base portObject;
+        protected CommStreamBase portObject;
 
         /// <summary>
         /// Gets the listing of the cards on this machine.
@@ -202,7 +202,7 @@ namespace Privifen.Sports.SportPortControls
         /// <summary>
         /// Initializes a new instance of a network configuration control.
         /// </summary>
-        public NetworkConfiguration(ERTD_Base port)
+        public NetworkConfiguration(CommStreamBase port)
         {
             InitializeComponent();
             // XAML bindings without a source, such as ToggleUdpTcpEnabled on the radio buttons,
@@ -211,7 +211,7 @@ namespace Privifen.Sports.SportPortControls
             (FindResource("NicCollection") as CollectionViewSource).Source = NicCollection;
 
             // A null port falls back to UDP settings, so SetupControls takes its UDP branch.
-            portObject = port ?? new ERTD_UDP();
+            portObject = port ?? new UdpCommStream(27000);
 
             // IPBox offers no change event for IPAddress, so the dependency property is watched
             // directly on both boxes.
@@ -337,12 +337,12 @@ namespace Privifen.Sports.SportPortControls
             string sendAddr;
             string bindAddress;
             
-            // This is an exact type match. portObject must be ERTD_UDP, ERTD_TCP or ERTD_TCP_Host;
-            // any other type reaches the ERTD_TCP_Host cast, which throws InvalidCastException.
+            // This is an exact type match. portObject must be UdpCommStream, TcpClientCommStream or TcpHostCommStream;
+            // any other type reaches the TcpHostCommStream cast, which throws InvalidCastException.
             Type portType = portObject.GetType();
-            if (portType == typeof(ERTD_UDP))
+            if (portType == typeof(UdpCommStream))
             {
-                ERTD_UDP portUDP = (ERTD_UDP)portObject;
+                UdpCommStream portUDP = (UdpCommStream)portObject;
                 portNumber = portUDP.Port;
                 sendAddr = portUDP.AddressSend;
                 bindAddress = portUDP.AddressBind;
@@ -355,9 +355,9 @@ namespace Privifen.Sports.SportPortControls
                 // send address is the broadcast address.
                 checkUndirectedAddress.IsChecked = useAttachedPropertyDefaults ? NetworkConfiguration.GetIsUdpBroadcast(this) : sendAddr == System.Net.IPAddress.Broadcast.ToString();
             }
-            else if (portType == typeof(ERTD_TCP))
+            else if (portType == typeof(TcpClientCommStream))
             {
-                ERTD_TCP portTCP = (ERTD_TCP)portObject;
+                TcpClientCommStream portTCP = (TcpClientCommStream)portObject;
                 portNumber = portTCP.Port;
                 sendAddr = portTCP.AddressConnect;
                 bindAddress = portTCP.AddressBind;
@@ -366,7 +366,7 @@ namespace Privifen.Sports.SportPortControls
             }
             else
             {
-                ERTD_TCP_Host portTCP = (ERTD_TCP_Host)portObject;
+                TcpHostCommStream portTCP = (TcpHostCommStream)portObject;
                 portNumber = portTCP.Port;
                 // A host has no send address, so the broadcast address is shown, matching the
                 // checked Undirected box.
@@ -405,7 +405,7 @@ namespace Privifen.Sports.SportPortControls
         /// the control.
         /// </summary>
         /// <returns>A configuration object.</returns>
-        public ERTD_Base GetConfig()
+        public CommStreamBase GetConfig()
         {
             try
             {
@@ -418,7 +418,7 @@ namespace Privifen.Sports.SportPortControls
 
                 if (radioUDP.IsChecked.Value)
                 {
-                    return new ERTD_UDP(portNum)
+                    return new UdpCommStream(portNum)
                     {
                         AddressSend = sendAddr,
                         AddressBind = bindAddr,
@@ -430,11 +430,11 @@ namespace Privifen.Sports.SportPortControls
                     // a client connecting to the send address.
                     if (checkUndirectedAddress.IsChecked.Value)
                     {
-                        return new ERTD_TCP_Host(portNum, bindAddr);
+                        return new TcpHostCommStream(portNum, bindAddr);
                     }
                     else
                     {
-                        return new ERTD_TCP(portNum)
+                        return new TcpClientCommStream(portNum, sendAddr)
                         {
                             Port = Convert.ToInt32(textPort.Text),
                             AddressConnect = sendAddr,

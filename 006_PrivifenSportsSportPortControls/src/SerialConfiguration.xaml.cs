@@ -3,13 +3,13 @@ using System.ComponentModel;
 using System.IO.Ports;
 using System.Windows;
 using System.Windows.Controls;
-using Privifen.V7000.ERTD;
+using Privifen.CommLib;
 
 namespace Privifen.Sports.SportPortControls
 {
 	public partial class SerialConfiguration : UserControl, IConfigurationBase, INotifyPropertyChanged
 	{
-		protected ERTD_Base portObject;
+		protected CommStreamBase portObject;
 
 		/// <summary>
 		/// Registered as inheriting attached properties, so a value set on an ancestor element
@@ -198,12 +198,12 @@ namespace Privifen.Sports.SportPortControls
 		/// <summary>
 		/// Constructs an object to configure a serial port via an XAML user control
 		/// </summary>
-		/// <param name="port">A preexisting port to operate on.  If this is null, an ERTD_Serial will be initialized with the defaults (or the ones specified through the SerialConfiguration static attached properties)</param>
-		public SerialConfiguration(ERTD_Base port)
+		/// <param name="port">A preexisting port to operate on.  If this is null, an SerialCommStream will be initialized with the defaults (or the ones specified through the SerialConfiguration static attached properties)</param>
+		public SerialConfiguration(CommStreamBase port)
 		{
 			InitializeComponent();
 			// A null port is replaced here, so portObject is never null after construction.
-			portObject = port ?? new ERTD_Serial();
+			portObject = port ?? new SerialCommStream("COM1");
 		}
 
 		/// <summary>
@@ -236,11 +236,11 @@ namespace Privifen.Sports.SportPortControls
             // ValidCfg then reports false.
             InitializeComPortList(smartConfig);
 
-            // This cast needs portObject to be an ERTD_Serial, even when
+            // This cast needs portObject to be an SerialCommStream, even when
             // useAttachedPropertyDefaults is true.
-            var serPortSettings = (ERTD_Serial)portObject;
+            var serPortSettings = (SerialCommStream)portObject;
 
-            // Populate info from ERTD_Serial object
+            // Populate info from SerialCommStream object
             comboPort.SelectedItem = useAttachedPropertyDefaults ? GetPortNumber(this) : serPortSettings.Port;
             // The item is found by its x:Name, for example 9600 gives "baudRate9600". A rate with
             // no matching ComboBoxItem in the XAML finds null and leaves no selection.
@@ -268,12 +268,12 @@ namespace Privifen.Sports.SportPortControls
 		/// Method to provide the user specified ERTD config object.
 		/// </summary>
 		/// <returns>The configured serial port, or null if the settings could not be read</returns>
-		public ERTD_Base GetConfig()
+		public CommStreamBase GetConfig()
 		{
 			try
 			{
-				// A new ERTD_Serial is built on every call, and portObject is left untouched.
-				ERTD_Serial port = new ERTD_Serial();
+				// A new SerialCommStream is built on every call, and portObject is left untouched.
+				SerialCommStream port = new SerialCommStream("COM1");
 
 				// Set the rest of the values stored in the text box range checking them all.
 				// Port may have been populated when not connected to a serial port.

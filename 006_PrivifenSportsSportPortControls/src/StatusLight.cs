@@ -5,7 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Threading;
-using Privifen.V7000.ERTD;
+using Privifen.CommLib;
 
 namespace Privifen.Sports.SportPortControls
 {
@@ -136,12 +136,12 @@ namespace Privifen.Sports.SportPortControls
 		}
 
 		public static readonly DependencyProperty PortProperty =
-			DependencyProperty.Register("Port", typeof(ERTD_Base), typeof(StatusLight), new PropertyMetadata(OnPortPropertyChanged));
+			DependencyProperty.Register("Port", typeof(CommStreamBase), typeof(StatusLight), new PropertyMetadata(OnPortPropertyChanged));
 
 		[Bindable(true)]
-		public ERTD_Base Port
+		public CommStreamBase Port
 		{
-			get { return (ERTD_Base)GetValue(PortProperty); }
+			get { return (CommStreamBase)GetValue(PortProperty); }
 			set { SetValue(PortProperty, value); }
 		}
 
@@ -323,7 +323,7 @@ namespace Privifen.Sports.SportPortControls
             // these handlers.
             if (e.OldValue != null)
             {
-                var port = (ERTD_Base)e.OldValue;
+                var port = (CommStreamBase)e.OldValue;
 
                 // Remove event handlers for old port
                 port.RxActivityEvent -= sl.PortActivity;
@@ -340,7 +340,7 @@ namespace Privifen.Sports.SportPortControls
 
             if (e.NewValue != null)
             {
-                var port = (ERTD_Base)e.NewValue;
+                var port = (CommStreamBase)e.NewValue;
 
                 sl.State = LEDState.On;
                 // Attached before the current state is read, so a change between the two arrives

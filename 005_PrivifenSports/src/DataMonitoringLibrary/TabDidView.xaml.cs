@@ -156,7 +156,7 @@ namespace Privifen.Sports.DataMonitoringLibrary
                 {
                     return;
                 }
-                selectedPort.Port.ErtdProtocolProcessor.EventRealTimeData += ErtdProtocolProcessor_EventRealTimeData;
+                selectedPort.ErtdProtocolProcessor.EventRealTimeData += ErtdProtocolProcessor_EventRealTimeData;
             }
             catch (Exception ex)
             {
@@ -171,7 +171,7 @@ namespace Privifen.Sports.DataMonitoringLibrary
                 {
                     return;
                 }
-                selectedPort.Port.ErtdProtocolProcessor.EventRealTimeData -= ErtdProtocolProcessor_EventRealTimeData;
+                selectedPort.ErtdProtocolProcessor.EventRealTimeData -= ErtdProtocolProcessor_EventRealTimeData;
             }
             catch (Exception ex)
             {
@@ -216,7 +216,7 @@ namespace Privifen.Sports.DataMonitoringLibrary
 
         // Port Events
         //------------------------------------------------------------------------------------
-        private void ErtdProtocolProcessor_EventRealTimeData(object sender, Privifen.V7000.ERTD.ErtdDataArgs ev)
+        private void ErtdProtocolProcessor_EventRealTimeData(object sender, Privifen.CommLib.ErtdDataArgs ev)
         {
             // Real-time data arriving before any DID is loaded is dropped.
             if (selectedDid == null)

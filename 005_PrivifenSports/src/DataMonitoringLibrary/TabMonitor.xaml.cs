@@ -7,7 +7,7 @@ using System.IO;
 using System.ComponentModel;
 using System.Threading;
 
-using Privifen.V7000.ERTD;
+using Privifen.CommLib;
 
 namespace Privifen.Sports.DataMonitoringLibrary
 {
@@ -156,10 +156,10 @@ namespace Privifen.Sports.DataMonitoringLibrary
                 switch (PortDataDirection)
                 {
                     case DataDirection.Input:
-                        selectedPort.Port.RxDataEvent += new ErtdRawDataEventHandler(selectedPort_DataEvent);
+                        selectedPort.Port.RxDataEvent += new EventHandler<CommDataEventArgs>(selectedPort_DataEvent);
                         break;
                     case DataDirection.Output:
-                        selectedPort.Port.TxDataEvent += new ErtdRawDataEventHandler(selectedPort_DataEvent);
+                        selectedPort.Port.TxDataEvent += new EventHandler<CommDataEventArgs>(selectedPort_DataEvent);
                         break;
                 }
             }
@@ -169,7 +169,7 @@ namespace Privifen.Sports.DataMonitoringLibrary
             }
         }
 
-        private void selectedPort_DataEvent(object sender, ErtdRawDataArgs ev)
+        private void selectedPort_DataEvent(object sender, CommDataEventArgs ev)
         {
             try
             {
@@ -186,7 +186,7 @@ namespace Privifen.Sports.DataMonitoringLibrary
                     }
                     if (propertyChanged != null)
                     {
-                        propertyChanged(this, new PropertyChangedEventArgs("transmissionText"));
+                        propertyChanged(this, new PropertyChangedEventArgs("TransmissionText"));
                     }
                     Thread.Sleep(25);
                 }
@@ -210,10 +210,10 @@ namespace Privifen.Sports.DataMonitoringLibrary
                     case DataDirection.Input:
                         // A new delegate for the same method and target compares equal, so this
                         // removes the earlier subscription.
-                        selectedPort.Port.RxDataEvent -= new ErtdRawDataEventHandler(selectedPort_DataEvent);
+                        selectedPort.Port.RxDataEvent -= new EventHandler<CommDataEventArgs>(selectedPort_DataEvent);
                         break;
                     case DataDirection.Output:
-                        selectedPort.Port.TxDataEvent -= new ErtdRawDataEventHandler(selectedPort_DataEvent);
+                        selectedPort.Port.TxDataEvent -= new EventHandler<CommDataEventArgs>(selectedPort_DataEvent);
                         break;
                 }
             }
@@ -286,7 +286,7 @@ namespace Privifen.Sports.DataMonitoringLibrary
                 }
                 if (propertyChanged != null)
                 {
-                    propertyChanged(this, new PropertyChangedEventArgs("transmissionText"));
+                    propertyChanged(this, new PropertyChangedEventArgs("TransmissionText"));
                 }
             }
             catch (Exception ex)

@@ -1,4 +1,4 @@
-using Privifen.V7000.ERTD;
+using Privifen.CommLib;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -13,7 +13,7 @@ namespace Privifen.Sports.DataMonitoringLibrary
     public partial class TabTransmissions : UserControl, INotifyPropertyChanged, IMonitorTabPageControl
     {
         #region Properties
-        protected V7000.ERTD.ERTD_Base selectedPort;
+        protected CommStreamBase selectedPort;
         public event PropertyChangedEventHandler PropertyChanged;
 
         public bool DualLayout { get; set; }

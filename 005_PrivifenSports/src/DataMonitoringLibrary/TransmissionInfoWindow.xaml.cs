@@ -1,4 +1,4 @@
-using Privifen.V7000.ERTD;
+using Privifen.CommLib;
 using System;
 using System.Windows;
 

@@ -1,4 +1,4 @@
-using Privifen.V7000.ERTD;
+using Privifen.CommLib;
 using System;
 using System.Text;
 using System.Windows;
@@ -66,7 +66,7 @@ namespace Privifen.Sports.DataMonitoringLibrary
             }
         }
 
-        private void selectedPort_TxDataEvent(object sender, ErtdRawDataArgs ev)
+        private void selectedPort_TxDataEvent(object sender, CommDataEventArgs ev)
         {
             try
             {
@@ -80,7 +80,7 @@ namespace Privifen.Sports.DataMonitoringLibrary
                         return;
                     }
 
-                    Dispatcher.BeginInvoke(new ErtdRawDataEventHandler(selectedPort_TxDataEvent), System.Windows.Threading.DispatcherPriority.Loaded, new Object[] { sender, ev });
+                    Dispatcher.BeginInvoke(new EventHandler<CommDataEventArgs>(selectedPort_TxDataEvent), System.Windows.Threading.DispatcherPriority.Loaded, new Object[] { sender, ev });
                     return;
                 }
 
@@ -135,7 +135,7 @@ namespace Privifen.Sports.DataMonitoringLibrary
             return string.Empty;
         }
 
-        private void selectedPort_RxDataEvent(object sender, ErtdRawDataArgs ev)
+        private void selectedPort_RxDataEvent(object sender, CommDataEventArgs ev)
         {
             try
             {
@@ -146,7 +146,7 @@ namespace Privifen.Sports.DataMonitoringLibrary
                         return;
                     }
 
-                    Dispatcher.BeginInvoke(new ErtdRawDataEventHandler(selectedPort_RxDataEvent), System.Windows.Threading.DispatcherPriority.Loaded, new Object[] { sender, ev });
+                    Dispatcher.BeginInvoke(new EventHandler<CommDataEventArgs>(selectedPort_RxDataEvent), System.Windows.Threading.DispatcherPriority.Loaded, new Object[] { sender, ev });
                     return;
                 }
 
