@@ -12,19 +12,12 @@ namespace Privifen.Tests
     /// </summary>
     public class FramingTests
     {
-        static MockCommStream OpenMock()
-        {
-            var mock = new MockCommStream { SourceName = "mock" };
-            mock.Open();
-            return mock;
-        }
-
         [Fact]
         public void ErtdPacketSplitIntoSingleBytesArrives()
         {
-            var wire = OpenMock();
+            var wire = Mocks.Open();
             new ErtdProtocol(wire).ERTDSendData(BufferDestination.DisplayBuffer, UpdateMode.UpdateDisplays, 4, "SPLIT");
-            var input = OpenMock();
+            var input = Mocks.Open();
             var sign = new ErtdProtocol(input);
             var data = new List<string>();
             sign.EventRealTimeData += (s, e) => data.Add(e.Data);
@@ -39,13 +32,13 @@ namespace Privifen.Tests
         [Fact]
         public void V1500BadChecksumIsDroppedAndTheNextPacketArrives()
         {
-            var wire = OpenMock();
+            var wire = Mocks.Open();
             new V1500Protocol(wire).SendStopMsg(5, "MSG1");
             byte[] good = wire.LastTxData;
             byte[] bad = (byte[])good.Clone();
             bad[bad.Length - 1] ^= 0xFF;
 
-            var input = OpenMock();
+            var input = Mocks.Open();
             var sign = new V1500Protocol(input) { Address = 5 };
             var stops = new List<string>();
             sign.StopCommandEvent += (s, e) => stops.Add(e.MessageName);
@@ -58,9 +51,9 @@ namespace Privifen.Tests
         [Fact]
         public void V1500PacketForAnotherAddressIsIgnored()
         {
-            var wire = OpenMock();
+            var wire = Mocks.Open();
             new V1500Protocol(wire).SendStopMsg(6, "MSG1");
-            var input = OpenMock();
+            var input = Mocks.Open();
             var sign = new V1500Protocol(input) { Address = 5 };
             int stops = 0;
             sign.StopCommandEvent += (s, e) => stops++;
@@ -71,12 +64,12 @@ namespace Privifen.Tests
         [Fact]
         public void BodetFrameWithWrongChecksumIsDropped()
         {
-            var wire = OpenMock();
+            var wire = Mocks.Open();
             new BodetProtocol(wire).SendMessage(12, "HOME 3");
             byte[] bad = (byte[])wire.LastTxData.Clone();
             bad[bad.Length - 1] ^= 0x01;
 
-            var input = OpenMock();
+            var input = Mocks.Open();
             var board = new BodetProtocol(input);
             var ids = new List<int>();
             board.EventRxData += (s, e) => ids.Add(e.MessageId);
@@ -88,7 +81,7 @@ namespace Privifen.Tests
         [Fact]
         public void PBusOverlongFrameIsDroppedAndTheNextFrameArrives()
         {
-            var input = OpenMock();
+            var input = Mocks.Open();
             var device = new PBusProtocol(input) { Address = 1 };
             var writes = new List<string>();
             device.WriteEvent += (s, e) => writes.Add(e.Data);

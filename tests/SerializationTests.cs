@@ -28,20 +28,13 @@ namespace Privifen.Tests
             }
         }
 
-        static MockCommStream OpenMock()
-        {
-            var mock = new MockCommStream { SourceName = "mock" };
-            mock.Open();
-            return mock;
-        }
-
         [Fact]
         public void RestoredKstatsRaisesOneEventAFrame()
         {
-            var console = OpenMock();
+            var console = Mocks.Open();
             new KstatsProtocol(console).SendPeriod(4);
 
-            var board = Restore(new KstatsProtocol(OpenMock()));
+            var board = Restore(new KstatsProtocol(Mocks.Open()));
             int periods = 0;
             board.EventPeriod += (s, e) => periods++;
             board.CommStream.Open();
@@ -52,7 +45,7 @@ namespace Privifen.Tests
         [Fact]
         public void RestoredSrtdDeliversData()
         {
-            var sign = Restore(new SrtdProtocol(OpenMock()));
+            var sign = Restore(new SrtdProtocol(Mocks.Open()));
             var data = new List<string>();
             sign.EventRealTimeData += (s, e) => { lock (data) data.Add(e.Data); };
             sign.CommStream.Open();
@@ -63,7 +56,7 @@ namespace Privifen.Tests
         [Fact]
         public void RestoredClosedCaptioningReceives()
         {
-            var display = Restore(new ClosedCaptioningProtocol(OpenMock()) { WordTimeoutMS = 50, LineTimeoutMS = 100 });
+            var display = Restore(new ClosedCaptioningProtocol(Mocks.Open()) { WordTimeoutMS = 50, LineTimeoutMS = 100 });
             var lines = new List<string>();
             display.EventRxData += (s, e) => { lock (lines) lines.AddRange(e.Lines); };
             display.CommStream.Open();
