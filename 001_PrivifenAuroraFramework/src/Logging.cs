@@ -53,7 +53,6 @@ namespace Privifen.Aurora.Core
 
 namespace Privifen.Aurora.Framework
 {
-    using Privifen.Aurora.Core;
     using Old = Privifen.Logging;
 
     public static class LogCategories
@@ -97,12 +96,12 @@ namespace Privifen.Aurora.Framework
 
         public static void LogError(Exception ex, params object[] stateInfo)
         {
-            logger.LogError(ex.GetLogMessage(2), LogCategories.Default, ex.Message, LogHelperX.CreateExtendedProperties(stateInfo, null));
+            logger.LogError(ex, stateInfo);
         }
 
         public static void LogVerbose(Exception ex, string message, params object[] stateInfo)
         {
-            logger.LogVerbose(ex.GetLogMessage(2), LogCategories.Default, ex.Message, LogHelperX.CreateExtendedProperties(stateInfo, message));
+            logger.LogVerbose(ex, message, LogCategories.Default, stateInfo);
         }
 
         /// <summary>

@@ -1,7 +1,3 @@
-using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-
 namespace Privifen.CommLib
 {
     public sealed class TransportStreamFactory : ITransportStreamFactory
@@ -12,7 +8,7 @@ namespace Privifen.CommLib
             switch (networkOptions.Protocol)
             {
                 case Protocols.UDP:
-                    return new UdpCommStream(networkOptions.Port) { AddressSend = ResolveAddress(networkOptions.AddressOrName) };
+                    return new UdpCommStream(networkOptions.Port) { AddressSend = networkOptions.AddressOrName };
                 case Protocols.TCP:
                     return new TcpClientCommStream(networkOptions.Port, networkOptions.AddressOrName);
                 case Protocols.TCP_Host:
@@ -23,19 +19,6 @@ namespace Privifen.CommLib
                     // check the result.
                     return null; 
             }
-        }
-
-        /// <summary>
-        /// UdpCommStream takes an IP address: a host name is resolved to its first IPv4 address,
-        /// as the TCP client resolves its connect address; an address or an empty value stands.
-        /// </summary>
-        private static string ResolveAddress(string addressOrName)
-        {
-            if (string.IsNullOrEmpty(addressOrName) || IPAddress.TryParse(addressOrName, out _))
-            {
-                return addressOrName;
-            }
-            return Dns.GetHostEntry(addressOrName).AddressList.First(a => a.AddressFamily == AddressFamily.InterNetwork).ToString();
         }
 
         public CommStreamBase Create(SerialOptions serialOptions)

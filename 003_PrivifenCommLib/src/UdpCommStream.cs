@@ -175,7 +175,11 @@ namespace Privifen.CommLib
                     }
                     else
                     {
-                        this._ipAddressSend = IPAddress.Parse(value);
+                        // A host name is resolved to its first IPv4 address, as the TCP client
+                        // resolves its connect address.
+                        this._ipAddressSend = IPAddress.TryParse(value, out var address)
+                            ? address
+                            : Dns.GetHostEntry(value).AddressList.First(a => a.AddressFamily == AddressFamily.InterNetwork);
                     }
 
                     //update send port

@@ -16,16 +16,17 @@ namespace Privifen.ItfEditor
         private readonly ITF_Reader _itf;
 
         public ItfDocumentForm()
+            : this(null)
         {
-            InitializeComponent();
-            _itf = new ITF_Reader();
-            RefreshView();
         }
 
-        public ItfDocumentForm(string filePath)
-            : this()
+        /// <summary>
+        /// Opens the ITF file at the path given; with no path, a new document.
+        /// </summary>
+        public ItfDocumentForm(string? filePath)
         {
-            _itf.Load(filePath);
+            InitializeComponent();
+            _itf = filePath == null ? new ITF_Reader() : new ITF_Reader(filePath);
             FilePath = filePath;
             RefreshView();
         }
