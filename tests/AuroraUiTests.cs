@@ -95,7 +95,12 @@ namespace Privifen.Tests
             Assert.Equal(new TimeSpan(0, 0, 59, 59, 990).TotalMilliseconds, time.TotalMilliseconds);
 
             Assert.False(time.IncreaseTime.CanExecute(time.SecondsViewModel));
+            int requeried = 0;
+            time.IncreaseTime.CanExecuteChanged += (sender, e) => requeried++;
+            time.DecreaseTime.CanExecuteChanged += (sender, e) => requeried++;
             time.SetSelected(time.MillisecondsViewModel);
+            Assert.Equal(2, requeried);
+            Assert.True(time.IncreaseTime.CanExecute(null) && time.DecreaseTime.CanExecute(null));
             time.TotalMilliseconds = 0;
             time.DecreaseTime.Execute(time.MillisecondsViewModel);
             Assert.Equal(0, time.TotalMilliseconds);

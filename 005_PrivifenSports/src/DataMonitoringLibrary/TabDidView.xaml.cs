@@ -57,6 +57,11 @@ namespace Privifen.Sports.DataMonitoringLibrary
 
             SetupPort();
 
+            // Before the tab is first shown the list is still empty and not yet bound.
+            if (DIDs.Count == 0)
+            {
+                LoadDids();
+            }
             LoadSelectedDid();
         }
 

@@ -21,8 +21,8 @@ namespace Privifen.Sports.DataMonitoringLibrary
             try
             {
                 InitializeComponent();
-                this.DataContext = this;
                 this.TransmissionInfo = info;
+                this.DataContext = this;
             }
             catch (Exception ex)
             {

@@ -22,9 +22,9 @@ namespace Privifen.Aurora.UIResources.Converters
 
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
-            // These are direct casts: the four values must be boxed doubles and the parameter a
-            // Thickness, or the cast throws.
-            var currentValue = (double) values[0];
+            // The current value may be any number, such as a marker's whole milliseconds; the other
+            // three are direct casts and must be boxed doubles, and the parameter a Thickness.
+            var currentValue = System.Convert.ToDouble(values[0]);
             var minimumValue = (double) values[1];
             var maximumValue = (double) values[2];
             var actualWidth = (double) values[3];

@@ -214,6 +214,8 @@ namespace Privifen.Aurora.UIResources.Controls.ViewModels
             {
                 timeViewModel.IsSelected = true;
             }
+            IncreaseTime.RaiseCanExecuteChanged();
+            DecreaseTime.RaiseCanExecuteChanged();
         }
 
         private void OnDecreaseTime(TimeViewModel operation)
