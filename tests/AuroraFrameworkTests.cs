@@ -161,10 +161,31 @@ namespace Privifen.Tests
                 monitor.StopMonitor();
                 Thread.Sleep(100);
                 int stopped = monitor.Updates;
+                int stoppedTicks;
+                lock (ticks) stoppedTicks = ticks.Count;
                 Thread.Sleep(200);
                 Assert.Equal(stopped, monitor.Updates);
+                lock (ticks) Assert.Equal(stoppedTicks, ticks.Count);
                 monitor.RefreshInterval = 5;
                 Assert.Equal(20, monitor.RefreshInterval);
+            }
+        }
+
+        [Fact]
+        public void CountdownStartedTwiceEndsOnStop()
+        {
+            using (var countdown = new CountdownTimer())
+            {
+                int events = 0;
+                countdown.Elapsed += (s, e) => Interlocked.Increment(ref events);
+                countdown.Start(1000);
+                countdown.Start(1000);
+                Assert.True(Wait.Until(() => events > 0));
+                countdown.Stop();
+                Thread.Sleep(50);
+                int stopped = events;
+                Thread.Sleep(200);
+                Assert.Equal(stopped, events);
             }
         }
 

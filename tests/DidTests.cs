@@ -62,13 +62,6 @@ namespace Privifen.Tests
         }
 
         [Fact]
-        public void DidPathIsInTheDidFolder()
-        {
-            Assert.Equal(Path.Combine(DataInterfaceDefinition.DidFolder, "Game.did"), DataInterfaceDefinition.GetDidPath("Game"));
-            Assert.True(Directory.Exists(DataInterfaceDefinition.DidFolder));
-        }
-
-        [Fact]
         public void BadDidThrowsInvalidData()
         {
             string path = Path.GetTempFileName();

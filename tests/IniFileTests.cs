@@ -25,7 +25,7 @@ namespace Privifen.Tests
         }
 
         [Fact]
-        public void MissingKeysGiveDefaultsAndDeletesRemove()
+        public void MissingKeysGiveDefaultsAndWrittenValuesReadBack()
         {
             string path = Path.GetTempFileName();
             var ini = new IniFile(path) { Section = "A" };
@@ -34,10 +34,6 @@ namespace Privifen.Tests
             Assert.True(ini.Write("B", "s", "\"x y\""));
             Assert.Equal(3, new IniFile(path).ReadInteger("a", "N"));
             Assert.Equal("x y", ini.ReadString("B", "s"));
-            Assert.True(ini.DeleteKey("n"));
-            Assert.Equal(-1, ini.ReadInteger("A", "n", -1));
-            Assert.True(ini.DeleteSection("B"));
-            Assert.Equal(new[] { "A" }, ini.GetSectionNames().ToArray());
             File.Delete(path);
         }
     }

@@ -104,6 +104,7 @@ namespace Privifen.Tests
                 reader.PathExistsStateChangedEvent += (s, e) => states.Add(e.Exists);
                 Assert.False(reader.Open());
                 Assert.False(reader.DirectoryExists);
+                Assert.Equal(new[] { false }, states);
                 // The retry is pending: the stream waits to re-open.
                 Assert.True(reader.IsOpen());
             }

@@ -185,6 +185,7 @@ namespace Privifen.Aurora.Framework
             // -1 is Timeout.Infinite; the timer is parked, not disposed, so StartMonitor can reuse
             // it.
             _pollingTimer.Change(-1, -1);
+            _countdownTimer.Stop();
             IsMonitoring = false;
         }
 

@@ -198,7 +198,7 @@ namespace Privifen.Sports.SportPortControls
 		/// <summary>
 		/// Constructs an object to configure a serial port via an XAML user control
 		/// </summary>
-		/// <param name="port">A preexisting port to operate on.  If this is null, an SerialCommStream will be initialized with the defaults (or the ones specified through the SerialConfiguration static attached properties)</param>
+		/// <param name="port">A preexisting port to operate on.  If this is null, a SerialCommStream will be initialized with the defaults (or the ones specified through the SerialConfiguration static attached properties)</param>
 		public SerialConfiguration(CommStreamBase port)
 		{
 			InitializeComponent();
@@ -236,7 +236,7 @@ namespace Privifen.Sports.SportPortControls
             // ValidCfg then reports false.
             InitializeComPortList(smartConfig);
 
-            // This cast needs portObject to be an SerialCommStream, even when
+            // This cast needs portObject to be a SerialCommStream, even when
             // useAttachedPropertyDefaults is true.
             var serPortSettings = (SerialCommStream)portObject;
 

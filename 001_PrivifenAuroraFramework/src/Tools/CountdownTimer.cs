@@ -45,6 +45,8 @@ namespace Privifen.Aurora.Framework.Tools
         {
             try
             {
+                // A timer already running is stopped first, so only one raises Elapsed.
+                Stop();
                 Interval = interval;
                 startTime = DateTime.Now + TimeSpan.FromMilliseconds(Interval);
                 // Elapsed is raised on thread-pool threads.

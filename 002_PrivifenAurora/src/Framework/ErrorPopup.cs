@@ -39,32 +39,4 @@ namespace Privifen.Aurora.Framework
             }
         }
     }
-
-    /// <summary>
-    /// How a sequence is playing.
-    /// </summary>
-    public enum PlayMode
-    {
-        Idle,
-        Playing,
-        LoopContinuous,
-        LoopN,
-        Paused,
-        SingleStep
-    }
-
-    /// <summary>
-    /// Where a sequence pauses.
-    /// </summary>
-    public enum PauseModeTypes
-    {
-        None,
-        Stop,
-        Pause,
-        Hold,
-        Hover,
-        Entrance,
-        Exit,
-        EntranceExit
-    }
 }

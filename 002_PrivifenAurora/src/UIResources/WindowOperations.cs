@@ -70,7 +70,7 @@ namespace Privifen.Aurora.UIResources
         /// Sets the appropriate windows style based on the OS and normal/fullscreen mode.
         /// </summary>
         /// <param name="window"></param>
-        /// <param name="isGlassEnabled"><see cref="SystemParameters2.IsGlassEnabled"/></param>
+        /// <param name="isGlassEnabled"><see cref="SystemParameters.IsGlassEnabled"/></param>
         /// <param name="isFullscreen"></param>
         private static void SetWindowStyle(Window window, bool isGlassEnabled, bool isFullscreen)
         {

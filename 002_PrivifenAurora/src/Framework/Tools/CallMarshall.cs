@@ -1,5 +1,4 @@
 using System;
-using System.Windows;
 using System.Windows.Threading;
 
 namespace Privifen.Aurora.Framework.Tools
@@ -22,22 +21,6 @@ namespace Privifen.Aurora.Framework.Tools
             {
                 dispatcher.Invoke(action);
             }
-        }
-    }
-
-    /// <summary>
-    /// Window helpers.
-    /// </summary>
-    public static class Special
-    {
-        /// <summary>
-        /// The window's rectangle on screen; a maximized window fills the work area.
-        /// </summary>
-        public static Rect GetWindowRectangle(Window window)
-        {
-            return window.WindowState == WindowState.Maximized
-                ? SystemParameters.WorkArea
-                : new Rect(window.Left, window.Top, window.ActualWidth, window.ActualHeight);
         }
     }
 }

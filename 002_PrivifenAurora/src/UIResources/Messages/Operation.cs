@@ -1,4 +1,3 @@
-
 namespace Privifen.Aurora.UIResources.Messages
 {
 	/// <summary>
