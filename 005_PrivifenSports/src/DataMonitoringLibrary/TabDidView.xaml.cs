@@ -57,12 +57,16 @@ namespace Privifen.Sports.DataMonitoringLibrary
 
             SetupPort();
 
-            // Before the tab is first shown the list is still empty and not yet bound.
+            // Before the tab is first shown the list is still empty and not yet bound; LoadDids
+            // fills it and, with nothing selected yet, selects the port's DID itself.
             if (DIDs.Count == 0)
             {
                 LoadDids();
             }
-            LoadSelectedDid();
+            else
+            {
+                LoadSelectedDid();
+            }
         }
 
         private void LoadSelectedDid()
