@@ -12,8 +12,8 @@ namespace Privifen.Aurora.Framework
     {
 
         /// <summary>
-        /// Only Dispose and CloseFactory take this lock; CreateChannel does not, so concurrent
-        /// calls can race when they replace the factory.
+        /// CreateChannel, Dispose and CloseFactory take this lock so that replacing or closing
+        /// the factory is serialized.
         /// </summary>
         private readonly object _padLock = new object();
 
@@ -53,11 +53,14 @@ namespace Privifen.Aurora.Framework
         /// </summary>
         public T CreateChannel()
         {
-            ThrowIfDisposed();
-            this.CheckFactoryState();
-            // Each call returns a new channel that this class does not track; the caller must
-            // close it, for example with SafeClose.
-            return _factory.CreateChannel();
+            lock (_padLock)
+            {
+                ThrowIfDisposed();
+                this.CheckFactoryState();
+                // Each call returns a new channel that this class does not track; the caller must
+                // close it, for example with SafeClose.
+                return _factory.CreateChannel();
+            }
         }
 
         /// <summary>
