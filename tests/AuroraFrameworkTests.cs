@@ -140,9 +140,9 @@ namespace Privifen.Tests
         sealed class CountingMonitor : PollingMonitor
         {
             public int Updates;
-            public override int DefaultRefreshInterval => 50;
-            public override int MinRefreshInterval => 20;
-            public override int MaxRefreshInterval => 1000;
+            public override int DefaultRefreshInterval => 1;
+            public override int MinRefreshInterval => 1;
+            public override int MaxRefreshInterval => 2;
             public override void Update() => Interlocked.Increment(ref Updates);
         }
 
@@ -154,20 +154,22 @@ namespace Privifen.Tests
                 var ticks = new List<long>();
                 monitor.CountdownTick += (s, e) => { lock (ticks) ticks.Add(e.Ticks); };
                 monitor.StartMonitorImmediateWithCountdown();
-                Assert.True(Wait.Until(() => monitor.Updates >= 3));
-                Assert.True(Wait.Until(() => { lock (ticks) return ticks.Count > 0; }));
-                Assert.All(ticks.ToArray(), t => Assert.InRange(t, 1, TimeSpan.FromMilliseconds(50).Ticks));
+                // The interval is in seconds: one poll at once, the next a second later.
+                Assert.True(Wait.Until(() => monitor.Updates >= 2));
+                Assert.Equal(2, monitor.Updates);
+                lock (ticks) Assert.Contains(ticks, t => t > TimeSpan.FromMilliseconds(500).Ticks);
+                Assert.All(ticks.ToArray(), t => Assert.InRange(t, 1, TimeSpan.FromSeconds(1).Ticks));
 
                 monitor.StopMonitor();
                 Thread.Sleep(100);
                 int stopped = monitor.Updates;
                 int stoppedTicks;
                 lock (ticks) stoppedTicks = ticks.Count;
-                Thread.Sleep(200);
+                Thread.Sleep(1100);
                 Assert.Equal(stopped, monitor.Updates);
                 lock (ticks) Assert.Equal(stoppedTicks, ticks.Count);
                 monitor.RefreshInterval = 5;
-                Assert.Equal(20, monitor.RefreshInterval);
+                Assert.Equal(2, monitor.RefreshInterval);
             }
         }
 

@@ -82,7 +82,7 @@ namespace Privifen.Aurora.Framework
             StartMonitor(refreshInterval);
             // Overrides the random offset that StartMonitor just scheduled, so the first Update
             // runs at once.
-            _pollingTimer.Change(0, RefreshInterval);
+            _pollingTimer.Change(TimeSpan.Zero, TimeSpan.FromSeconds(RefreshInterval));
         }
 
         /// <summary>
@@ -140,7 +140,7 @@ namespace Privifen.Aurora.Framework
                     Trace.WriteLine($"{_instanceId}: Set refresh interval at {_refreshInterval} and start in {offset}");
                     // Every set restarts the timer with a new offset, even while IsMonitoring is
                     // false; TimerCallBack then returns without updating.
-                    _pollingTimer.Change(offset, _refreshInterval);
+                    _pollingTimer.Change(TimeSpan.FromSeconds(offset), TimeSpan.FromSeconds(_refreshInterval));
                 }
             }
         }
@@ -251,7 +251,7 @@ namespace Privifen.Aurora.Framework
         public void StartMonitorImmediateWithCountdown()
         {
             StartMonitorImmediate(DefaultRefreshInterval);
-            _countdownTimer.Start(RefreshInterval);
+            _countdownTimer.Start(RefreshInterval * 1000);
         }
 
         #endregion Event handlers
@@ -277,7 +277,7 @@ namespace Privifen.Aurora.Framework
         public event EventHandler UpdatingComplete;
         public void RaiseUpdatingCompleteEvent()
         {
-            _countdownTimer.Start(RefreshInterval);
+            _countdownTimer.Start(RefreshInterval * 1000);
 
             UpdatingComplete?.Invoke(this, System.EventArgs.Empty);
         }
