@@ -99,13 +99,13 @@ namespace Privifen.Aurora.Framework.MVVMHelper
             // Notifying a message with no subscribers does nothing.
             if (this.internalList.ContainsKey(message))
             {
-                // A callback that registers or unregisters during this loop modifies the
-                // dictionary being enumerated and throws.
-                foreach (var action in this.internalList[message])
+                // The callbacks are copied first, so a callback may register or unregister
+                // during this loop.
+                foreach (var action in new List<Action<object>>(this.internalList[message].Values))
                 {
                     // Callbacks run synchronously on the caller's thread, and an exception from
                     // one stops the rest.
-                    action.Value.Invoke(args);
+                    action.Invoke(args);
                 }
             }
         }
