@@ -117,8 +117,8 @@ namespace Privifen.Aurora.Framework
             // when the change came from the box itself.
             if (!(bool)GetIsUpdating(passwordBox))
             {
-                // A null new value would throw here, so the bound source must not supply null.
-                passwordBox.Password = e.NewValue.ToString();
+                // A null new value clears the box.
+                passwordBox.Password = (string)e.NewValue ?? string.Empty;
             }
 
             passwordBox.PasswordChanged += passwordBox_PasswordChanged;
