@@ -272,7 +272,7 @@ namespace Privifen.Aurora.Framework
             }
             else
             {
-                match = Validate(text);
+                match = Validate(this.Text.Remove(SelectionStart, SelectionLength).Insert(SelectionStart, text));
             }
 
             if (!match)
