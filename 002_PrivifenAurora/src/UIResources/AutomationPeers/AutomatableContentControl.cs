@@ -29,7 +29,7 @@ namespace Privifen.Aurora.UIResources.AutomationPeers
 
         public string State
         {
-            get { return GetValue(StateProperty).ToString(); }
+            get { return GetValue(StateProperty)?.ToString(); }
             set { SetValue(StateProperty, value); }
         }
 
