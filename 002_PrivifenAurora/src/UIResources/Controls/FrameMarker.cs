@@ -33,9 +33,11 @@ namespace Privifen.Aurora.UIResources.Controls
 			set
 			{
 				time = value;
-				// Millisecond copy of Time kept for binding; a null Time gives 0. It raises no
-				// change notification, so bindings to it refresh only through other notifications.
+				// Millisecond copy of Time kept for binding; a null Time gives 0. It is raised
+				// together with Time, so bindings to either refresh when Time changes.
 				TimeInMilliseconds = (int)(value?.TotalMilliseconds ?? 0);
+				RaisePropertyChanged(nameof(Time));
+				RaisePropertyChanged(nameof(TimeInMilliseconds));
 			}
 		}
 
