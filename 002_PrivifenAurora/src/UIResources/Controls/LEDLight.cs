@@ -274,7 +274,7 @@ namespace Privifen.Aurora.UIResources.Controls
         private void StopFlashing()
         {
             UpdateLedStyle(Color);
-            State = _resetState;
+            SetCurrentValue(StateProperty, _resetState);
             if (flashingTimer != null)
             {
                 flashingTimer.Stop();
@@ -291,12 +291,12 @@ namespace Privifen.Aurora.UIResources.Controls
         {
             if (State == LEDState.On)
             {
-                State = LEDState.Off;
+                SetCurrentValue(StateProperty, LEDState.Off);
                 UpdateLedStyle(Color);
             }
             else
             {
-                State = LEDState.On;
+                SetCurrentValue(StateProperty, LEDState.On);
                 UpdateLedStyle(FlashColor);
             }
         }
