@@ -83,11 +83,17 @@ namespace Privifen.Aurora.UIResources.Controls.LevelControl.Model
             {
                 try
                 {
-                    // One failing driver ends the loop, so the drivers after it get no command,
-                    // but the callback still runs.
+                    // One failing driver does not end the loop, so the drivers after it still get
+                    // their command, and the callback still runs.
                     foreach (var item in sender)
                     {
-                        item.Driver.SendLevelAsPercentage(Math.Min(100, Math.Max(0, item.Value)));
+                        try
+                        {
+                            item.Driver.SendLevelAsPercentage(Math.Min(100, Math.Max(0, item.Value)));
+                        }
+                        catch (Exception)
+                        {
+                        }
                     }
                 }
                 catch (Exception)
@@ -131,10 +137,16 @@ namespace Privifen.Aurora.UIResources.Controls.LevelControl.Model
             {
                 try
                 {
-                    // As with levels, the first exception stops the remaining state commands.
+                    // As with levels, an exception from one driver does not stop the remaining state commands.
                     foreach (var item in sender)
                     {
-                        item.Driver.SendState(toogle);
+                        try
+                        {
+                            item.Driver.SendState(toogle);
+                        }
+                        catch (Exception)
+                        {
+                        }
                     }
                 }
                 catch (Exception)
