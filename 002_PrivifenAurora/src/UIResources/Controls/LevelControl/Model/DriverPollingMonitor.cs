@@ -112,9 +112,8 @@ namespace Privifen.Aurora.UIResources.Controls.LevelControl.Model
                 catch (Exception e)
                 {
                     LogHelper.LogError(e, new object[] { $"Unable to retrieve dimming value during the update process. Device Name: {sender}" });
-                    // One failing driver ends the whole poll. Drivers later in the list are
-                    // skipped for this tick, and the counter is not reset.
-                    return;
+                    // A failing driver is skipped for this tick; drivers later in the list are
+                    // still polled.
                 }
             }
 
