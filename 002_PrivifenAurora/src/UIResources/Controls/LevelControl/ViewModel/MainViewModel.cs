@@ -99,12 +99,11 @@ namespace Privifen.Aurora.UIResources.Controls.LevelControl.ViewModel
             {
                 try
                 {
-                    // A null driver ends the whole loop, so the devices after it are skipped; an
-                    // exception skips only the current device.
+                    // A null driver or an exception skips only the current device.
                     var driver = DriverFactory.GetDriver(plugin.Id, plugin.Name);
                     if (driver == null)
                     {
-                        return;
+                        continue;
                     }
 
                     var currentDisplay = new SingleControl(MasterControl, driver, CommandSender);
