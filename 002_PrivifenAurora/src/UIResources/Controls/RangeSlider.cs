@@ -51,7 +51,7 @@ namespace Privifen.Aurora.UIResources.Controls
 
 			var testValue = Math.Max(UpperValue, Value);
 			//Thumbs can't cross
-			if (LockUpper && Value >= UpperValue)
+			if (LockUpper && Value > UpperValue)
 			{
 				Value = UpperValue;
 				return;
