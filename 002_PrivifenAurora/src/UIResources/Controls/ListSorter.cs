@@ -25,8 +25,8 @@ namespace Privifen.Aurora.UIResources.Controls
 
 		public static string GetPropertyName(DependencyObject target)
 		{
-			// Throws when PropertyName was never set, because the stored value is null.
-			return target.GetValue(PropertyNameProperty).ToString();
+			// Null when PropertyName was never set.
+			return (string)target.GetValue(PropertyNameProperty);
 		}
 
 		public static void SetPropertyName(DependencyObject target, string value)

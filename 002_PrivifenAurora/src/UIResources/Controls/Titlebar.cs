@@ -163,9 +163,9 @@ namespace Privifen.Aurora.UIResources.Controls
         /// </summary>
         public string ApplicationDescription
         {
-            // GetValue returns null when the property was never set, so ToString throws here
-            // unless a string has been assigned or bound.
-            get { return GetValue(ApplicationDescriptionProperty).ToString(); }
+            // GetValue returns null when the property was never set, so the getter then
+            // returns null unless a string has been assigned or bound.
+            get { return (string)GetValue(ApplicationDescriptionProperty); }
             set { SetValue(ApplicationDescriptionProperty, value); }
         }
 
@@ -174,9 +174,9 @@ namespace Privifen.Aurora.UIResources.Controls
         /// </summary>
         public string ApplicationName
         {
-            // Same as ApplicationDescription: reading this before a value is set throws a
-            // NullReferenceException.
-            get { return GetValue(ApplicationNameProperty).ToString(); }
+            // Same as ApplicationDescription: reading this before a value is set returns
+            // null.
+            get { return (string)GetValue(ApplicationNameProperty); }
             set { SetValue(ApplicationNameProperty, value); }
         }
 
@@ -185,9 +185,9 @@ namespace Privifen.Aurora.UIResources.Controls
         /// </summary>
         public string WorkspaceTitle
         {
-            // Same as ApplicationDescription: reading this before a value is set throws a
-            // NullReferenceException.
-            get { return GetValue(WorkspaceTitleProperty).ToString(); }
+            // Same as ApplicationDescription: reading this before a value is set returns
+            // null.
+            get { return (string)GetValue(WorkspaceTitleProperty); }
             set { SetValue(WorkspaceTitleProperty, value); }
         }
 
