@@ -38,7 +38,7 @@ namespace Privifen.Aurora.UIResources.Converters
             {
                 // Any value whose text is not a boolean makes the whole result false. For example,
                 // DependencyProperty.UnsetValue during binding set-up gives false.
-                if (!bool.TryParse(value.ToString(), out var tempBool))
+                if (!bool.TryParse(value?.ToString(), out var tempBool))
                     return false;
 
                 // Example: {true, "True", false} gives false, and {true, "true"} gives true,
