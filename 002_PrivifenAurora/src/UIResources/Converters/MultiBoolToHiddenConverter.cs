@@ -40,7 +40,7 @@ namespace Privifen.Aurora.UIResources.Converters
             {
                 // Unparseable values such as UnsetValue are skipped rather than failing the
                 // result, unlike AllBoolToBoolConverter.
-                if (bool.TryParse(value.ToString(), out var tempBool))
+                if (bool.TryParse(value?.ToString(), out var tempBool))
                 {
                     containsAssigned &= tempBool;
                 }
