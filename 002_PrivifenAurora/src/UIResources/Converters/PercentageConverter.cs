@@ -26,7 +26,7 @@ namespace Privifen.Aurora.UIResources.Converters
 				double percentage;
 				// A value that is not a boxed double, such as an int, yields 0 instead of a cast
 				// error.
-				if (parameter == null || !double.TryParse(parameter.ToString(), out percentage) || !(value is double))
+				if (parameter == null || !double.TryParse(parameter.ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out percentage) || !(value is double))
 				{
 					return 0d;
 				}
