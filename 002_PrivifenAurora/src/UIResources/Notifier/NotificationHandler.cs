@@ -65,6 +65,12 @@ namespace Privifen.Aurora.UIResources.Notifier
             // FillBehavior.Stop drops the animated value when the animation ends, so the final
             // opacity is set here by hand or it would snap back.
             this.notifyDialog.Opacity = 0;
+            if (this.notifyDialogViewModel != null && this.notifyDialogViewModel.Messages.Count() > 0)
+            {
+                Unfade();
+                return;
+            }
+
             this.notifyDialog.Hide();
         }
 
