@@ -31,10 +31,16 @@ namespace Privifen.Tests
             using (var listener = new UdpCommStream(port) { AddressBind = "127.0.0.1" })
             using (var sender = new TransportStreamFactory().Create(new NetworkOptions { Protocol = Protocols.UDP, AddressOrName = "localhost", Port = port }))
             {
+                // A handler that throws once must not stop the data that follows.
+                int errors = 0;
+                listener.RxDataEvent += (s, e) => { if (e.Data[6] == (byte)'0') throw new InvalidOperationException(); };
+                listener.ErrorEvent += (s, e) => errors++;
                 var received = Collect(listener);
                 Assert.True(listener.Open());
                 Assert.True(sender.Open());
                 Assert.Equal("127.0.0.1", ((UdpCommStream)sender).AddressSend);
+                Assert.True(sender.SendData(Encoding.ASCII.GetBytes("SCORE 0")));
+                Assert.True(Wait.Until(() => errors == 1));
                 Assert.True(sender.SendData(Encoding.ASCII.GetBytes("SCORE 1")));
                 Assert.True(Got(received, "SCORE 1"));
             }

@@ -174,9 +174,23 @@ namespace Privifen.CommLib
                 }
 
                 // Runs outside the lock, so producers are not blocked while handlers run. An
-                // exception thrown here ends the worker without resetting the event, and no new
-                // worker will start for this stream after that.
-                commStreamBase.ReceiveData(rxDataThread.DataBuffer, rxDataThread.Start, rxDataThread.Count, rxDataThread.Source);
+                // exception thrown here is reported through the error event, and the worker moves
+                // on to the next item.
+                try
+                {
+                    commStreamBase.ReceiveData(rxDataThread.DataBuffer, rxDataThread.Start, rxDataThread.Count, rxDataThread.Source);
+                }
+                catch (Exception ex)
+                {
+                    try
+                    {
+                        commStreamBase.OnError(ex);
+                    }
+                    catch
+                    {
+                        // An error handler that throws must not end the worker either.
+                    }
+                }
             }
         }
 
