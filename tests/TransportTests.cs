@@ -96,6 +96,13 @@ namespace Privifen.Tests
                 Assert.Equal("CLOCK 12:00", File.ReadAllText(path));
                 Assert.True(reader.Open());
                 Assert.True(Got(received, "CLOCK 12:00"));
+
+                // Write-on-change compares contents, so a refilled array is written again.
+                var clock = Encoding.ASCII.GetBytes("CLOCK 12:00");
+                Assert.True(writer.SendData(clock));
+                Encoding.ASCII.GetBytes("12:01", 0, 5, clock, 6);
+                Assert.True(writer.SendData(clock));
+                Assert.Equal("CLOCK 12:01", File.ReadAllText(path));
             }
             File.Delete(path);
         }

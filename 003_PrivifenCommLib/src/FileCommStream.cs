@@ -686,9 +686,10 @@ namespace Privifen.CommLib
                 }
             }
 
-            // Stored even when the write was skipped. Only the reference is kept, so a caller that
-            // changes the array afterwards changes what the timer writes later.
-            lastBytesSent = ertdBuffer;
+            // Stored even when the write was skipped. In write-on-change mode a copy is kept so a
+            // reused array is compared by content. Otherwise only the reference is kept, so a caller
+            // that changes the array afterwards changes what the timer writes later.
+            lastBytesSent = RefreshRate == 0 ? (byte[])ertdBuffer.Clone() : ertdBuffer;
 
             return true;
         }
