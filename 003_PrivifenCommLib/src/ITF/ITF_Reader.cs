@@ -96,7 +96,7 @@ namespace Privifen.CommLib.ITF
         public void Load(string filename)
         {
             // A file that fails partway through keeps the fields read before the failure. The
-            // error is only traced, never thrown to the caller.
+            // error is traced and then thrown to the caller.
             try
             {
                 itemList.Clear();
@@ -120,6 +120,7 @@ namespace Privifen.CommLib.ITF
             catch (Exception ex)
             {
                 Trace.TraceWarning(ex.ToString());
+                throw;
             }
             finally
             {
