@@ -124,8 +124,8 @@ namespace Privifen.CommLib.MDP
                     continue;
                 }
                 char c = rtdBuffer[bufIndex];
-                // Columns beyond the buffer start as zero, but the store at the end of the loop
-                // still needs driverIndex - 1 to be inside the buffer.
+                // Columns beyond the buffer start as zero, and the store at the end of the loop
+                // only writes when driverIndex - 1 is inside the buffer.
                 byte colData = (driverIndex <= driverData.Count) ? driverData[driverIndex - 1] : (byte)0;
                 switch (driverColumnItem.ColumnType)
                 {
@@ -164,38 +164,41 @@ namespace Privifen.CommLib.MDP
                         // quarter of the buffer length just to pick a byte that was already
                         // written by SetTeam.
                         driverIndex = driverData.Count() / 4;
-                        // Substring throws if fewer than 20 characters remain after bufIndex;
-                        // abbreviations and two-line names need 10.
-                        SetTeam(rtdBuffer.Substring(bufIndex, 20), driverData, driverColumnItem.ColumnType, driverData.Count, options.HomeNameBold ? FontWidth.OneLine24 : FontWidth.OneLine16, options.HomeNameAlignment, out colData);
+                        // Takes up to 20 characters after bufIndex; abbreviations and two-line
+                        // names take up to 10.
+                        SetTeam(rtdBuffer.Substring(bufIndex, Math.Min(20, rtdBuffer.Length - bufIndex)), driverData, driverColumnItem.ColumnType, driverData.Count, options.HomeNameBold ? FontWidth.OneLine24 : FontWidth.OneLine16, options.HomeNameAlignment, out colData);
                         colData = driverData[driverIndex - 1];
 
                         break;
                     case ColumnType.G_TEAM:
                         driverIndex = driverData.Count() / 4;
-                        SetTeam(rtdBuffer.Substring(bufIndex, 20), driverData, driverColumnItem.ColumnType, driverData.Count, options.GuestNameBold ? FontWidth.OneLine24 : FontWidth.OneLine16, options.GuestNameAlignment, out colData);
+                        SetTeam(rtdBuffer.Substring(bufIndex, Math.Min(20, rtdBuffer.Length - bufIndex)), driverData, driverColumnItem.ColumnType, driverData.Count, options.GuestNameBold ? FontWidth.OneLine24 : FontWidth.OneLine16, options.GuestNameAlignment, out colData);
                         colData = driverData[driverIndex - 1];
                         break;
                     case ColumnType.H_ABBR:
                         driverIndex = driverData.Count() / 4;
-                        SetTeam(rtdBuffer.Substring(bufIndex, 10), driverData, driverColumnItem.ColumnType, driverData.Count, options.HomeShortNameBold ? FontWidth.OneLine24 : FontWidth.OneLine16, options.HomeShortNameAlignment, out colData);
+                        SetTeam(rtdBuffer.Substring(bufIndex, Math.Min(10, rtdBuffer.Length - bufIndex)), driverData, driverColumnItem.ColumnType, driverData.Count, options.HomeShortNameBold ? FontWidth.OneLine24 : FontWidth.OneLine16, options.HomeShortNameAlignment, out colData);
                         colData = driverData[driverIndex - 1];
                         break;
                     case ColumnType.G_ABBR:
                         driverIndex = driverData.Count() / 4;
-                        SetTeam(rtdBuffer.Substring(bufIndex, 10), driverData, driverColumnItem.ColumnType, driverData.Count, options.GuestShortNameBold ? FontWidth.OneLine24 : FontWidth.OneLine16, options.GuestShortNameAlignment, out colData);
+                        SetTeam(rtdBuffer.Substring(bufIndex, Math.Min(10, rtdBuffer.Length - bufIndex)), driverData, driverColumnItem.ColumnType, driverData.Count, options.GuestShortNameBold ? FontWidth.OneLine24 : FontWidth.OneLine16, options.GuestShortNameAlignment, out colData);
                         colData = driverData[driverIndex - 1];
                         break;
                     case ColumnType.H_TEAM16:
-                        SetTeam16(rtdBuffer.Substring(bufIndex, 10), driverData, driverColumnItem.ColumnType, driverData.Count, options.HomeNameBold ? FontWidth.TwoLine40 : FontWidth.TwoLine32, options.HomeNameAlignment, out colData);
+                        SetTeam16(rtdBuffer.Substring(bufIndex, Math.Min(10, rtdBuffer.Length - bufIndex)), driverData, driverColumnItem.ColumnType, driverData.Count, options.HomeNameBold ? FontWidth.TwoLine40 : FontWidth.TwoLine32, options.HomeNameAlignment, out colData);
                         colData = driverData[driverIndex - 1];
                         break;
                     case ColumnType.G_TEAM16:
-                        SetTeam16(rtdBuffer.Substring(bufIndex, 10), driverData, driverColumnItem.ColumnType, driverData.Count, options.GuestNameBold ? FontWidth.TwoLine40 : FontWidth.TwoLine32, options.GuestNameAlignment, out colData);
+                        SetTeam16(rtdBuffer.Substring(bufIndex, Math.Min(10, rtdBuffer.Length - bufIndex)), driverData, driverColumnItem.ColumnType, driverData.Count, options.GuestNameBold ? FontWidth.TwoLine40 : FontWidth.TwoLine32, options.GuestNameAlignment, out colData);
                         colData = driverData[driverIndex - 1];
                         break;
                 }
 
-                driverData[driverIndex - 1] = colData;
+                if (driverIndex <= driverData.Count)
+                {
+                    driverData[driverIndex - 1] = colData;
+                }
             }
 
             UpdateDriverData(driverData.ToArray());
@@ -586,6 +589,11 @@ namespace Privifen.CommLib.MDP
                     textBuffer.Add(0);      // Character spacing
                 }
                 column += width;
+            }
+
+            if (textBuffer.Count > size)
+            {
+                textBuffer.RemoveRange(size, textBuffer.Count - size);
             }
 
             return textBuffer;
