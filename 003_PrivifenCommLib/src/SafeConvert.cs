@@ -449,6 +449,7 @@ namespace Privifen.CommLib
 					// The marks are stripped before the True/False check. An IConvertible value is
 					// replaced by its stripped string, so "$1,200" parses as 1200. The stripping
 					// is not limited to strings here.
+					value = ((IConvertible)value).ToString(CultureInfo.InvariantCulture);
 					if (value.ToString().Contains(","))
 					{
 						value = value.ToString().Replace(",", string.Empty);
@@ -681,6 +682,7 @@ namespace Privifen.CommLib
 				}
 				else
 				{
+					value = ((IConvertible)value).ToString(CultureInfo.InvariantCulture);
 					if (value.ToString().Contains(","))
 					{
 						value = value.ToString().Replace(",", string.Empty);
