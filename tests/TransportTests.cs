@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using Privifen.CommLib;
@@ -65,6 +66,35 @@ namespace Privifen.Tests
                 Assert.True(Got(atHost, "UP"));
                 Assert.True(host.SendData(Encoding.ASCII.GetBytes("DOWN")));
                 Assert.True(Got(atClient, "DOWN"));
+            }
+        }
+
+        [Fact]
+        public void TcpClientConnectsAgainAfterThePeerCloses()
+        {
+            int port = Ports.Next();
+            var peer = new TcpListener(IPAddress.Loopback, port);
+            peer.Start();
+            try
+            {
+                using (var client = new TcpClientCommStream(port, "127.0.0.1"))
+                {
+                    Assert.True(client.Open());
+                    peer.AcceptTcpClient().Close();
+                    Assert.True(Wait.Until(() => !client.IsOpen()));
+
+                    Assert.True(client.SendData(Encoding.ASCII.GetBytes("AGAIN")));
+                    using (var second = peer.AcceptTcpClient())
+                    {
+                        var buffer = new byte[5];
+                        Assert.Equal(5, second.GetStream().Read(buffer, 0, 5));
+                        Assert.Equal("AGAIN", Encoding.ASCII.GetString(buffer));
+                    }
+                }
+            }
+            finally
+            {
+                peer.Stop();
             }
         }
 

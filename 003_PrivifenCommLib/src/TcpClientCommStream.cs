@@ -108,7 +108,7 @@ namespace Privifen.CommLib
                     // Zero bytes means the peer closed the connection, so the loop ends here
                     // without posting another receive.
                     state.OnError("Problem with socket connection: " + connection.ToString(), state.SourceName);
-                    connection.Close();
+                    state.Close();
                     return;
                 }
                 var _RxData = state._RxData;
@@ -118,6 +118,11 @@ namespace Privifen.CommLib
             catch (Exception e)
             {
                 Trace.TraceError(e.ToString());
+                if (state.IsOpen())
+                {
+                    state.OnError(e.ToString(), state.SourceName);
+                    state.OnStateChange(false, false, state.SourceName);
+                }
             }
         }
 
