@@ -726,7 +726,13 @@ namespace Privifen.CommLib
             finally
             {
                 //http://msdn.2microsoft.com/en-us/library/system.net.sockets.udpclient.beginreceive.aspx
-                ertd._udpSocket.BeginReceiveFrom(ertd._rxData, 0, ertd._rxData.Length, SocketFlags.None, ref ep, SocketReceiveFrom, ertd);
+                lock (ertd._lockObj)
+                {
+                    if (ertd.IsOpen())
+                    {
+                        ertd._udpSocket.BeginReceiveFrom(ertd._rxData, 0, ertd._rxData.Length, SocketFlags.None, ref ep, SocketReceiveFrom, ertd);
+                    }
+                }
             }
         }   
 
