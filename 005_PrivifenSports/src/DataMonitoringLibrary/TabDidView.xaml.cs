@@ -29,6 +29,7 @@ namespace Privifen.Sports.DataMonitoringLibrary
         public System.Collections.ObjectModel.ObservableCollection<DidItemData> DidItems { get; set; }
         protected DataInterfaceDefinition selectedDid;
         protected PortInfo selectedPort;
+        private readonly object didDataLock = new object();
 
         private PropertyChangedEventHandler propertyChanged;
         public void SetSelectedPortEvent(ref MonitorWindow.SelectedPortChangeHandler portEvent)
@@ -190,15 +191,18 @@ namespace Privifen.Sports.DataMonitoringLibrary
 
         private void buttonSpaces_Checked(object sender, RoutedEventArgs e)
         {
-            if (buttonSpaces.IsChecked.Value == true)
+            lock (didDataLock)
             {
-                // Space and NUL are swapped through the whole buffer, which is rewritten from
-                // offset 0 so every row refreshes.
-                UpdateData(DataBuffer.ToString().Replace(Convert.ToChar(0), ' '), 0);
-            }
-            else
-            {
-                UpdateData(DataBuffer.ToString().Replace(' ', Convert.ToChar(0)), 0);
+                if (buttonSpaces.IsChecked.Value == true)
+                {
+                    // Space and NUL are swapped through the whole buffer, which is rewritten from
+                    // offset 0 so every row refreshes.
+                    UpdateData(DataBuffer.ToString().Replace(Convert.ToChar(0), ' '), 0);
+                }
+                else
+                {
+                    UpdateData(DataBuffer.ToString().Replace(' ', Convert.ToChar(0)), 0);
+                }
             }
         }
 
@@ -214,13 +218,12 @@ namespace Privifen.Sports.DataMonitoringLibrary
                 return;
             }
 
-            // The buffer end is taken from the last row in query order, not from the largest
-            // offset. Example: offset 120 and length 8 give 128 chars.
-            int tmpOffset = DidItems[DidItems.Count - 1].Offset;
-            int tmpLength = DidItems[DidItems.Count - 1].Length;
-
-            // The fill character follows the Spaces toggle, matching how incoming data is shown.
-            UpdateData(new string(ShowSpaces == true ? ' ' : Convert.ToChar(0), tmpOffset + tmpLength), 0);
+            // The whole buffer, which reaches the farthest row end, is cleared. The fill character
+            // follows the Spaces toggle, matching how incoming data is shown.
+            lock (didDataLock)
+            {
+                UpdateData(new string(ShowSpaces == true ? ' ' : Convert.ToChar(0), DataBuffer.Length), 0);
+            }
         }
 
         // Port Events
@@ -234,9 +237,9 @@ namespace Privifen.Sports.DataMonitoringLibrary
             }
 
             string tmpUpdate;
-            // Serializes buffer writes and notifications for updates that arrive on the same
-            // definition.
-            lock (selectedDid)
+            // Serializes buffer writes and notifications with the UI thread's buffer and row
+            // changes.
+            lock (didDataLock)
             {
                 if (ShowSpaces == true)
                 {
@@ -408,33 +411,39 @@ namespace Privifen.Sports.DataMonitoringLibrary
 
             // Rows are numbered from 1 for display.
             int i = 1;
-            DidItems = new ObservableCollection<DidItemData>();
-
-            foreach (var order in orders)
+            lock (didDataLock)
             {
-                int offset, length;
-                // An offset or length that does not parse is left at 0.
-                int.TryParse(order["offset"].ToString(), out offset);
-                int.TryParse(order["length"].ToString(), out length);
+                DidItems = new ObservableCollection<DidItemData>();
 
-                DidItems.Add(new DidItemData(i, order["description"].ToString(), offset, length));
-                i++;
+                foreach (var order in orders)
+                {
+                    int offset, length;
+                    // An offset or length that does not parse is left at 0.
+                    int.TryParse(order["offset"].ToString(), out offset);
+                    int.TryParse(order["length"].ToString(), out length);
+
+                    DidItems.Add(new DidItemData(i, order["description"].ToString(), offset, length));
+                    i++;
+                }
+
+                string tmpDataBuffer = "";
+
+                int tmpMax = 0;
+                int tmpLength = 0;
+                foreach (DidItemData item in DidItems)
+                {
+                    if (item.Offset + item.Length > tmpMax + tmpLength)
+                    {
+                        tmpMax = item.Offset;
+                        tmpLength = item.Length;
+                    }
+                }
+                // The buffer is sized to the farthest row end and filled with spaces. Example:
+                // offset 40 and length 10 give 50 spaces. With no rows the length is 0, so UpdateData
+                // ignores all data.
+                tmpDataBuffer = tmpDataBuffer.PadRight(tmpMax + tmpLength, ' ');
+                DataBuffer = new StringBuilder(tmpDataBuffer);
             }
-
-            string tmpDataBuffer = "";
-
-            int tmpMax = 0;
-            int tmpLength = 0;
-            if (DidItems.Count > 0)
-            {
-                tmpMax = DidItems[DidItems.Count - 1].Offset;
-                tmpLength = DidItems[DidItems.Count - 1].Length;
-            }
-            // The buffer is sized to the end of the last row and filled with spaces. Example:
-            // offset 40 and length 10 give 50 spaces. With no rows the length is 0, so UpdateData
-            // ignores all data.
-            tmpDataBuffer = tmpDataBuffer.PadRight(tmpMax + tmpLength, ' ');
-            DataBuffer = new StringBuilder(tmpDataBuffer);
 
             dataGridDid.DataContext = null;
             dataGridDid.DataContext = DidItems;
