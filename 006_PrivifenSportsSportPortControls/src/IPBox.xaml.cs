@@ -299,9 +299,16 @@ namespace Privifen.Sports.SportPortControls
                     TextOctet4.Text = "0";
                 }
 
-                // Focus moves on from the last octet, so Tab in any octet leaves the whole control
-                // rather than stepping to the next octet.
-                TextOctet4.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
+                // Focus moves on from the last octet, or back from the first with Shift, so Tab in
+                // any octet leaves the whole control rather than stepping to another octet.
+                if ((Keyboard.Modifiers & ModifierKeys.Shift) == ModifierKeys.Shift)
+                {
+                    TextOctet1.MoveFocus(new TraversalRequest(FocusNavigationDirection.Previous));
+                }
+                else
+                {
+                    TextOctet4.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
+                }
                 e.Handled = true;
             }
             else if (e.Key == Key.Space)
