@@ -264,7 +264,7 @@ namespace Privifen.Sports.SportPortControls
             // Updates UI so check.
             if (Dispatcher.CheckAccess())
             {
-                // ErrorWaiting and Senders both show Green, ErrorConnecting and Listening both
+                // ErrorWaiting shows Yellow, Senders shows Green, ErrorConnecting and Listening both
                 // show Blue, and unknown states show White.
                 switch (e.State)
                 {
@@ -275,7 +275,7 @@ namespace Privifen.Sports.SportPortControls
                         Color = LEDColor.Brown;
                         break;
                     case ErtdPortState.ErrorWaiting:
-                        Color = LEDColor.Green;
+                        Color = LEDColor.Yellow;
                         break;
                     case ErtdPortState.ErrorConnecting:
                         Color = LEDColor.Blue;
