@@ -33,7 +33,6 @@ namespace Privifen.Aurora.Framework.Tools
                 {
                     try
                     {
-                        var ts = new DateTime(timeRemaining.Ticks);
                         RaiseElapsedEvent(timeRemaining.Ticks);
                     }
                     catch (Exception) { }
