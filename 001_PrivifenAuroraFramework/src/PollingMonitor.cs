@@ -182,9 +182,8 @@ namespace Privifen.Aurora.Framework
                 throw new ObjectDisposedException("PollingMonitor");
             }
             Trace.WriteLine($"{_instanceId}: Stop monitor");
-            // -1 is Timeout.Infinite; the timer is parked, not disposed, so StartMonitor can reuse
-            // it.
-            _pollingTimer.Change(-1, -1);
+            // The timer is parked, not disposed, so StartMonitor can reuse it.
+            _pollingTimer.Change(Timeout.Infinite, Timeout.Infinite);
             _countdownTimer.Stop();
             IsMonitoring = false;
         }
