@@ -27,7 +27,7 @@ namespace Privifen.CommLib
         {
             // A timed-out connect is turned into a SocketException, so the base Open catches it,
             // closes the socket and returns false.
-            throw new SocketException(10060); // Connection timed out.
+            throw new SocketException((int)SocketError.TimedOut);
         }
 
         public override bool SendData(byte[] ertdBuffer)
