@@ -31,13 +31,13 @@ namespace Privifen.Aurora.Framework
                 byte a = 255, r = 0, g = 0, b = 0;
                 if (argb.Contains("#"))
                 {
-                    // The parse goes into an int, so a 6-digit "#RRGGBB" leaves the top byte zero;
-                    // that case is treated as opaque below.
-                    int colorValue = int.Parse(argb.Replace("#", string.Empty), StringParsingNumericValue);
+                    string hex = argb.Replace("#", string.Empty);
+                    int colorValue = int.Parse(hex, StringParsingNumericValue);
+                    // A 6-digit "#RRGGBB" has no alpha byte; it is read as opaque.
+                    if (hex.Length == 6) colorValue |= unchecked((int)HexAlphaMask);
                     // An alpha byte of 0x80 or more makes colorValue negative; the mask turns it
                     // into a long, and the cast back to byte still returns the correct byte.
                     a = (byte)((colorValue & HexAlphaMask) >> 24);
-                    if (argb.Replace("#", string.Empty).Length == 6) a = 255;
                     r = (byte)((colorValue & HexRedMask) >> 16);
                     g = (byte)((colorValue & HexGreenMask) >> 8);
                     b = (byte)((colorValue & HexBlueMask));
@@ -82,9 +82,10 @@ namespace Privifen.Aurora.Framework
                 {
                     // Reads the four bytes in R, G, B, A order, so the masks are reused one byte
                     // position off from their names.
-                    int colorValue = int.Parse(rgba.Replace("#", string.Empty), StringParsingNumericValue);
+                    string hex = rgba.Replace("#", string.Empty);
+                    int colorValue = int.Parse(hex, StringParsingNumericValue);
                     // A 6-digit "#RRGGBB" has no alpha byte; it is read as opaque.
-                    if (rgba.Replace("#", string.Empty).Length == 6) colorValue = (colorValue << 8) | 0xFF;
+                    if (hex.Length == 6) colorValue = (colorValue << 8) | 0xFF;
                     r = (byte)((colorValue & HexAlphaMask) >> 24);
                     g = (byte)((colorValue & HexRedMask) >> 16);
                     b = (byte)((colorValue & HexGreenMask) >> 8);
