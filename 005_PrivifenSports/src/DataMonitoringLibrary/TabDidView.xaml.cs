@@ -428,20 +428,11 @@ namespace Privifen.Sports.DataMonitoringLibrary
 
                 string tmpDataBuffer = "";
 
-                int tmpMax = 0;
-                int tmpLength = 0;
-                foreach (DidItemData item in DidItems)
-                {
-                    if (item.Offset + item.Length > tmpMax + tmpLength)
-                    {
-                        tmpMax = item.Offset;
-                        tmpLength = item.Length;
-                    }
-                }
+                int tmpEnd = DidItems.Select(item => item.Offset + item.Length).DefaultIfEmpty().Max();
                 // The buffer is sized to the farthest row end and filled with spaces. Example:
                 // offset 40 and length 10 give 50 spaces. With no rows the length is 0, so UpdateData
                 // ignores all data.
-                tmpDataBuffer = tmpDataBuffer.PadRight(tmpMax + tmpLength, ' ');
+                tmpDataBuffer = tmpDataBuffer.PadRight(tmpEnd, ' ');
                 DataBuffer = new StringBuilder(tmpDataBuffer);
             }
 
