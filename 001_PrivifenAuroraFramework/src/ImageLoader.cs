@@ -226,9 +226,11 @@ namespace Privifen.Aurora.Framework
             using (MemoryStream memoryStream = _reusableMemoryPool.GetStream(CLASS_NAME))
             {
                 // The image is encoded to PNG in memory so that BitmapImage can decode it again
-                // with DecodePixelWidth and DecodePixelHeight.
+                // with DecodePixelWidth and DecodePixelHeight; it is rewound after Save, as
+                // BitmapImage reads from the current position.
                 var encoder = new PngBitmapEncoder { Frames = { BitmapFrame.Create(image) } };
                 encoder.Save(memoryStream);
+                memoryStream.Seek(0, SeekOrigin.Begin);
 
                 var thumbnail = new BitmapImage();
                 thumbnail.BeginInit();
