@@ -2,6 +2,7 @@ using System;
 using System.CodeDom.Compiler;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
@@ -22,7 +23,7 @@ namespace Privifen.Aurora.UIResources.Controls
         internal const double zero = 0;
         internal const double defaultSmallChangeValue = 0.1;
         internal const double defaultLargeChangeValue = 1;
-        internal const int defaultDecimalPlaceRounding = 0;
+        internal const int defaultDecimalPlaceRounding = 1;
 
         #region properties
 
@@ -46,7 +47,7 @@ namespace Privifen.Aurora.UIResources.Controls
         /// </summary>
         public static readonly DependencyProperty EnabledProperty = DependencyProperty.Register("Enabled",
             typeof (bool), typeof (NumericUpDownControl),
-            new FrameworkPropertyMetadata(OnEnabledChanged));
+            new FrameworkPropertyMetadata(true, OnEnabledChanged));
 
         public bool Enabled
         {
@@ -69,11 +70,11 @@ namespace Privifen.Aurora.UIResources.Controls
         }
 
         /// <summary>
-        /// MinValue and MaxValue have no metadata, so both default to 0 and the clamp on focus loss
-        /// pins Value to 0 until a range is set.
+        /// MinValue and MaxValue default to the whole double range, so the clamp on focus loss
+        /// leaves Value alone until a range is set.
         /// </summary>
         public static readonly DependencyProperty MinValueProperty = DependencyProperty.Register("MinValue",
-            typeof (double), typeof (NumericUpDownControl));
+            typeof (double), typeof (NumericUpDownControl), new FrameworkPropertyMetadata(double.MinValue));
 
         public double MinValue
         {
@@ -82,7 +83,7 @@ namespace Privifen.Aurora.UIResources.Controls
         }
 
         public static readonly DependencyProperty MaxValueProperty = DependencyProperty.Register("MaxValue",
-            typeof (double), typeof (NumericUpDownControl));
+            typeof (double), typeof (NumericUpDownControl), new FrameworkPropertyMetadata(double.MaxValue));
 
         public double MaxValue
         {
@@ -446,9 +447,8 @@ namespace Privifen.Aurora.UIResources.Controls
         // handles the small increment functionality
         private void OnSmallIncrease()
         {
-            // Not clamped or rounded here; the Value callback rounds afterwards. With rounding 0
-            // and the default SmallChange of 0.1, 5 + 0.1 rounds back to 5, so small steps do
-            // nothing until DecimalPlaceRounding is at least 1.
+            // Not clamped or rounded here; the Value callback rounds afterwards, so a SmallChange
+            // finer than DecimalPlaceRounding rounds back to the old value.
             Value += SmallChange;
         }
 
@@ -508,12 +508,13 @@ namespace Privifen.Aurora.UIResources.Controls
                 else
                 {
                     // Any other key, such as a digit or Backspace, tries to parse the text right
-                    // away so Value follows typing; parsing uses the current culture.
+                    // away so Value follows typing; parsing uses the invariant culture, whose '.' is
+                    // the one decimal separator the input filter lets through.
                     try
                     {
                         // Text that does not parse, such as "", "-" or "1.", leaves Value
                         // unchanged.
-                        Value = double.Parse(valueTextBox.Text);
+                        Value = double.Parse(valueTextBox.Text, CultureInfo.InvariantCulture);
                     }
                     catch
                     {
