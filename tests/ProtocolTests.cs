@@ -249,6 +249,9 @@ namespace Privifen.Tests
 
             Assert.True(sender.SendData("HELLO WORLD "));
             Assert.True(Wait.Until(() => { lock (lines) return lines.Any(l => string.Join(" ", l).Contains("HELLO WORLD")); }));
+
+            display.Dispose();
+            Assert.True(sender.SendData("LATE "));
         }
 
         [Fact]

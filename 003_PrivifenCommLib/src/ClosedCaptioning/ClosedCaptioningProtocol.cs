@@ -139,13 +139,16 @@ namespace Privifen.CommLib.ClosedCaptioning
         /// </summary>
         private void WordTimerCallback(object state)
         {
-            if (currentWord.Length > 0)
+            lock (LineData)
             {
-                CheckLineSizeNewLine();
-                LineData[currentLine].Append(currentWord);
-                currentWord.Clear();
-                OnEventSendData("timer");
-                lineTimer.Change(LineTimeoutMS, 0);
+                if (currentWord.Length > 0)
+                {
+                    CheckLineSizeNewLine();
+                    LineData[currentLine].Append(currentWord);
+                    currentWord.Clear();
+                    OnEventSendData("timer");
+                    lineTimer?.Change(LineTimeoutMS, 0);
+                }
             }
         }
 
@@ -157,18 +160,21 @@ namespace Privifen.CommLib.ClosedCaptioning
         /// </summary>
         private void LineTimerCallback(object state)
         {
-            ShiftArrayUp();
-            int numLines = OnEventSendData(lastSource);
+            lock (LineData)
+            {
+                ShiftArrayUp();
+                int numLines = OnEventSendData(lastSource);
 
-            if (numLines > 0)
-            {
-                lineTimer.Change(LineTimeoutMS, 0);
-            }
-            else
-            {
-                if (currentWord.Length == 0 && currentLine == 0 && LineData[0].Length == 0)
+                if (numLines > 0)
                 {
-                    OnEventCaptioningEmpty();
+                    lineTimer?.Change(LineTimeoutMS, 0);
+                }
+                else
+                {
+                    if (currentWord.Length == 0 && currentLine == 0 && LineData[0].Length == 0)
+                    {
+                        OnEventCaptioningEmpty();
+                    }
                 }
             }
         }
@@ -183,70 +189,75 @@ namespace Privifen.CommLib.ClosedCaptioning
 
         protected override void CommStream_RxDataEvent(object sender, CommDataEventArgs e)
         {
-            // Any new characters will restart the WordTimer and LineTimer
-            lineTimer.Change(LineTimeoutMS, 0);
-            // Both timers restart before parsing, so any input delays both the scroll and the word
-            // commit.
-            wordTimer.Change(WordTimeoutMS, 0);
-
-            // Remembered so a line-timer scroll reports where the latest data came from.
-            lastSource = e.Source;
-
-            OnEventRawCommand(e.Source, e.Data);
-
-            foreach (byte inbyte in e.Data)
+            // The timers' callbacks run on pool threads; this lock keeps them and the receive
+            // path off the buffers at the same time, and Dispose takes it too.
+            lock (LineData)
             {
-                // Each byte becomes the char with the same code. There is no multibyte decoding.
-                char nextChar = Convert.ToChar(inbyte);
-                //Switch on received data character.
-                // 0xD	CR     move to next line
-                // ' '    Add space to current word
-                // 0xC    clear all buffers
-                // else   add character to current word 
-                if (nextChar == 0x0D) // Carriage return (0xD)
-                {
-                    // A carriage return commits the word, ends the line even if it is short, and
-                    // publishes.
-                    CheckLineSizeNewLine();
-                    LineData[currentLine].Append(currentWord);
-                    currentWord.Clear();
-                    AdvanceLine();
-                    OnEventSendData(e.Source);
-                }
-                else if (nextChar == '\n' || nextChar == '\b')
-                {
+                // Any new characters will restart the WordTimer and LineTimer
+                lineTimer?.Change(LineTimeoutMS, 0);
+                // Both timers restart before parsing, so any input delays both the scroll and the word
+                // commit.
+                wordTimer?.Change(WordTimeoutMS, 0);
 
-                }
-                else if (nextChar == ' ')
+                // Remembered so a line-timer scroll reports where the latest data came from.
+                lastSource = e.Source;
+
+                OnEventRawCommand(e.Source, e.Data);
+
+                foreach (byte inbyte in e.Data)
                 {
-                    // The size check runs before the space is added, so a line can reach LineSize
-                    // + 1. For example, 26 characters plus "word" is 30 and fits, and the space
-                    // makes it 31.
-                    CheckLineSizeNewLine();
-                    if (!TextAtEndLine)
+                    // Each byte becomes the char with the same code. There is no multibyte decoding.
+                    char nextChar = Convert.ToChar(inbyte);
+                    //Switch on received data character.
+                    // 0xD	CR     move to next line
+                    // ' '    Add space to current word
+                    // 0xC    clear all buffers
+                    // else   add character to current word 
+                    if (nextChar == 0x0D) // Carriage return (0xD)
                     {
-                        currentWord.Append(' ');
+                        // A carriage return commits the word, ends the line even if it is short, and
+                        // publishes.
+                        CheckLineSizeNewLine();
+                        LineData[currentLine].Append(currentWord);
+                        currentWord.Clear();
+                        AdvanceLine();
+                        OnEventSendData(e.Source);
                     }
-                    LineData[currentLine].Append(currentWord);
-                    currentWord.Clear();
-                    OnEventSendData(e.Source);
-                }
-                else if (nextChar == 0x0C) // Clear all (0xC)
-                {
-                    // Publishes an empty list so listeners can blank their display.
-                    ClearAllBuffers();
-                    OnEventSendData(e.Source);
-                }
-                else
-                {
-                    //Send an event notification if we receive the first data after an idle period.
-                    if (currentWord.Length == 0 && currentLine == 0 && LineData[0].Length == 0)
+                    else if (nextChar == '\n' || nextChar == '\b')
                     {
-                        OnEventCaptioningStarting();
+
                     }
-                    // A word has no length limit. A word longer than LineSize still lands whole on
-                    // one line.
-                    currentWord.Append(nextChar);  // Anything non-special gets put into cur word
+                    else if (nextChar == ' ')
+                    {
+                        // The size check runs before the space is added, so a line can reach LineSize
+                        // + 1. For example, 26 characters plus "word" is 30 and fits, and the space
+                        // makes it 31.
+                        CheckLineSizeNewLine();
+                        if (!TextAtEndLine)
+                        {
+                            currentWord.Append(' ');
+                        }
+                        LineData[currentLine].Append(currentWord);
+                        currentWord.Clear();
+                        OnEventSendData(e.Source);
+                    }
+                    else if (nextChar == 0x0C) // Clear all (0xC)
+                    {
+                        // Publishes an empty list so listeners can blank their display.
+                        ClearAllBuffers();
+                        OnEventSendData(e.Source);
+                    }
+                    else
+                    {
+                        //Send an event notification if we receive the first data after an idle period.
+                        if (currentWord.Length == 0 && currentLine == 0 && LineData[0].Length == 0)
+                        {
+                            OnEventCaptioningStarting();
+                        }
+                        // A word has no length limit. A word longer than LineSize still lands whole on
+                        // one line.
+                        currentWord.Append(nextChar);  // Anything non-special gets put into cur word
+                    }
                 }
             }
         }
@@ -404,16 +415,19 @@ namespace Privifen.CommLib.ClosedCaptioning
             {
                 if (disposing)
                 {
-                    // Managed, disposable resources go here:
-                    if (lineTimer != null)
+                    lock (LineData)
                     {
-                        lineTimer.Dispose();
-                        lineTimer = null;
-                    }
-                    if (wordTimer != null)
-                    {
-                        wordTimer.Dispose();
-                        wordTimer = null;
+                        // Managed, disposable resources go here:
+                        if (lineTimer != null)
+                        {
+                            lineTimer.Dispose();
+                            lineTimer = null;
+                        }
+                        if (wordTimer != null)
+                        {
+                            wordTimer.Dispose();
+                            wordTimer = null;
+                        }
                     }
                 }
                 // Local unmanaged resources go here:
