@@ -88,6 +88,27 @@ namespace Privifen.Tests
 
             input.EmulateRxData(System.Text.Encoding.ASCII.GetBytes("W01001" + new string('X', 40)));
             input.EmulateRxData(System.Text.Encoding.ASCII.GetBytes("W01001ON\r"));
+            input.EmulateRxData(System.Text.Encoding.ASCII.GetBytes("W010G1ON\rW01001" + new string('X', 17) + "\rW01002OFF\r"));
+            Assert.Equal(new[] { "ON", "OFF" }, writes);
+        }
+
+        [Fact]
+        public void FrameStillArrivingOutlivesTheCleanupSpanWhenANewSourceAppears()
+        {
+            var input = Mocks.Open();
+            var device = new PBusProtocol(input) { Address = 1, CleanupTimespan = System.TimeSpan.FromMilliseconds(200) };
+            var writes = new List<string>();
+            device.WriteEvent += (s, e) => writes.Add(e.Data);
+
+            foreach (var part in new[] { "W01", "001", "O" })
+            {
+                input.EmulateRxData(System.Text.Encoding.ASCII.GetBytes(part));
+                System.Threading.Thread.Sleep(150);
+            }
+            input.SourceName = "other";
+            input.EmulateRxData(System.Text.Encoding.ASCII.GetBytes("Q"));
+            input.SourceName = "mock";
+            input.EmulateRxData(System.Text.Encoding.ASCII.GetBytes("N\r"));
             Assert.Equal(new[] { "ON" }, writes);
         }
     }

@@ -155,8 +155,9 @@ namespace Privifen.CommLib
                         }
                         catch (Exception ex)
                         {
-                            //Rethrow for testing purposes
-                            throw new ArgumentException("Invalid Parameter", ex);
+                            // A frame that does not parse is traced and dropped, so the bytes after
+                            // it are still read.
+                            Trace.TraceError(new ArgumentException("Invalid Parameter", ex).ToString());
                         }
                         finally
                         {
@@ -200,8 +201,8 @@ namespace Privifen.CommLib
             }
             catch (ArgumentException)
             {
-                // Parsing errors wrapped as ArgumentException reach the caller; anything else is
-                // only traced.
+                // Parsing errors are traced where they happen; any other ArgumentException reaches
+                // the caller, and anything else is only traced.
                 throw;
             }
             catch (Exception ex)
