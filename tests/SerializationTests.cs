@@ -34,6 +34,7 @@ namespace Privifen.Tests
             var console = Mocks.Open();
             new KstatsProtocol(console).SendPeriod(4);
 
+            Assert.Null(Restore(new KstatsProtocol(null)).CommStream);
             var board = Restore(new KstatsProtocol(Mocks.Open()));
             int periods = 0;
             board.EventPeriod += (s, e) => periods++;

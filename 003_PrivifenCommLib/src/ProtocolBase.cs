@@ -249,9 +249,9 @@ namespace Privifen.CommLib
         else
         {
           BufferItem bufferItem = _dataDictionary[sourceKey];
-          // LastUsedTime is not updated on this path, so a buffer that is in steady use still ages
-          // from its creation time and can be dropped once a new source arrives after
-          // CleanupTimespan.
+          // Each use renews LastUsedTime, so only a buffer left unused for CleanupTimespan is
+          // dropped when a new source arrives.
+          bufferItem.LastUsedTime = DateTime.Now;
           list = bufferItem.Data;
         }
       }
@@ -465,7 +465,7 @@ namespace Privifen.CommLib
       cleanupMS = (double)info.GetValue( "CleanupTimespan", typeof( double ) );
 
       // These items built from above three items
-      Source = CommStream.SourceName;
+      Source = CommStream?.SourceName;
 
     }
 
@@ -517,7 +517,7 @@ namespace Privifen.CommLib
   }
 
   /// <summary>
-  /// Holds the received bytes for one source and when the buffer was created
+  /// Holds the received bytes for one source and when the buffer was last used
   /// </summary>
   internal class BufferItem
   {
