@@ -157,7 +157,7 @@ namespace Privifen.CommLib
                         {
                             // A frame that does not parse is traced and dropped, so the bytes after
                             // it are still read.
-                            Trace.TraceError(new ArgumentException("Invalid Parameter", ex).ToString());
+                            Trace.TraceError(ex.ToString());
                         }
                         finally
                         {
