@@ -512,7 +512,7 @@ namespace Privifen.Aurora.UIResources.Controls
                     // the one decimal separator the input filter lets through.
                     try
                     {
-                        // Text that does not parse, such as "", "-" or "1.", leaves Value
+                        // Text that does not parse, such as "", "-" or "1-2", leaves Value
                         // unchanged.
                         Value = double.Parse(valueTextBox.Text, CultureInfo.InvariantCulture);
                     }
